@@ -25,8 +25,8 @@ public class CameraController : MonoBehaviour
 
         if (target == null) { return; }
 
-        // offsetBase is used only during the Start state and offset at all other times.
-        var offse = SingletonMonoBehaviour<GM>.Instance.NowState == GM.StateGame.Start ? offsetBase: offset;
+        // offsetBase is used only during the Base state and offset at all other times.
+        var offse = SingletonMonoBehaviour<GM>.Instance.NowState == GM.StateGame.Base ? offsetBase: offset;
         
 
         Vector3 desiredPosition = target.position + offse;

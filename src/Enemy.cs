@@ -1075,7 +1075,7 @@ public class Enemy : MonoBehaviour
             EnemyBullet b = bObj.GetComponent<EnemyBullet>();
             if (b)
             {
-                b.Init(attackDir, normalAttack);
+                b.Init(attackDir, normalAttack, 1f);
             }
 
             // 少し待つ（好みで変更可）

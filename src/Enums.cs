@@ -1,3 +1,5 @@
+global using static DataEnum;
+
 /// <summary>
 /// キャラの種類を表します。
 /// </summary>
@@ -159,7 +161,7 @@ public enum SpeechName {
 /// スピーチの種類
 /// </summary>
 public enum SpeechStatType {
-    StageEdition,
+    TargetStageClear,
     TargetItemLevel
 }
 
@@ -476,6 +478,8 @@ public enum AttackType
 /// <summary>
 /// 攻撃属性を表します
 /// </summary>
+public static class DataEnum
+{
 public enum AttackAttribute
 {
     Normal,
@@ -502,7 +506,9 @@ public enum AttackAttribute
     FireRock,
     Thorn,
     Beam,
-    BossBullet
+    BossBullet,
+    Bom
+}
 }
 
 /// <summary>

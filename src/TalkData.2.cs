@@ -5,6 +5,7 @@ using UnityEngine;
 public enum TalkAnimeName
 {
     None,       // なし
+    NoAnime = None,
     Jump,       // ジャンプ
     Jump2,      // ジャンプ2
     Rot,        // 回転

@@ -719,12 +719,12 @@ public class WaveManager : MonoBehaviour
         if (enemy.TryGetComponent(out Enemy enemyc))
         {
             enemyc.EnemyInit(
-                data: data,
-                setGap: group.gap,
-                wave: currentWaveIndex,
-                bossRush: group.bossRush,
-                bossHPMul: group.bossHPMul,
-                rGBPower: group.rGBPowerUP
+                data,
+                group.gap,
+                currentWaveIndex,
+                group.bossRush,
+                group.bossHPMul,
+                group.rGBPowerUP
             );
         }
 

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Turns the typed lines into device input, clicks and frames, and prints what the screen shows.
+public class Runner
+{
+    private readonly TextWriter output;
+
+    public Runner(TextWriter output)
+    {
+        this.output = output;
+    }
+
+    public void Execute(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return;
+        string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string rest = line.Substring(w[0].Length).Trim();
+        switch (w[0])
+        {
+            case "press":
+                Engine.SetAction(w[1], true);
+                Engine.Step();
+                Engine.SetAction(w[1], false);
+                break;
+            case "hold":
+                Engine.SetAction(w[1], true);
+                Engine.Run(Num(w[2]));
+                Engine.SetAction(w[1], false);
+                break;
+            case "move":
+                Engine.SetValue("Movement", new Vector2(Num(w[1]), Num(w[2])));
+                Engine.Run(Num(w[3]));
+                Engine.SetValue("Movement", Vector2.zero);
+                break;
+            case "wheel":
+                Engine.SetValue("MouseWheel", new Vector2(0, Num(w[1])));
+                Engine.Step();
+                Engine.SetValue("MouseWheel", Vector2.zero);
+                break;
+            case "click":
+                Click(rest);
+                break;
+            case "slide":
+                Find<Slider>(rest.Substring(0, rest.LastIndexOf(' ')), 0).value = Num(w[w.Length - 1]);
+                Engine.Step();
+                break;
+            case "choose":
+                Find<TMP_Dropdown>(rest.Substring(0, rest.LastIndexOf(' ')), 0).value = (int)Num(w[w.Length - 1]);
+                Engine.Step();
+                break;
+            case "wait":
+                Engine.Run(Num(w[1]));
+                break;
+            case "screen":
+                output.Write(Screen());
+                break;
+            default:
+                output.WriteLine("unknown command: " + line);
+                break;
+        }
+    }
+
+    /// <summary>Every active text on screen, each with its object's name, one a line.</summary>
+    public static string Screen()
+    {
+        var sb = new System.Text.StringBuilder();
+        foreach (var t in UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
+        {
+            if (string.IsNullOrEmpty(t.text)) continue;
+            sb.Append(t.gameObject.name).Append(": ").Append(t.text.Replace("\n", "\n    ")).Append('\n');
+        }
+        return sb.ToString();
+    }
+
+    private void Click(string arg)
+    {
+        string name = NameOf(arg, out int n);
+        Button button = Find<Button>(name, n, quiet: true);
+        if (button != null)
+        {
+            button.onClick.Invoke();
+        }
+        else
+        {
+            Toggle toggle = Find<Toggle>(name, n, quiet: true);
+            if (toggle == null)
+            {
+                output.WriteLine("no button: " + arg);
+                return;
+            }
+            toggle.isOn = !toggle.isOn;
+        }
+        Engine.Step();
+    }
+
+    // "Stage 2/Button 2": the last word, when it is a number, picks the n-th (from 1) of those that share the name.
+    private static string NameOf(string arg, out int n)
+    {
+        n = 0;
+        int sp = arg.LastIndexOf(' ');
+        if (sp > 0 && int.TryParse(arg.Substring(sp + 1), out int k))
+        {
+            n = k - 1;
+            return arg.Substring(0, sp);
+        }
+        return arg;
+    }
+
+    private static bool PathMatches(Transform t, string path)
+    {
+        string[] parts = path.Split('/');
+        for (int i = parts.Length - 1; i >= 0; i--)
+        {
+            if (t == null || t.gameObject.name != parts[i]) return false;
+            t = t.parent;
+        }
+        return true;
+    }
+
+    private T Find<T>(string path, int n, bool quiet = false) where T : Selectable
+    {
+        List<T> found = Engine.AllGameObjects
+            .Where(g => g.activeInHierarchy && PathMatches(g.transform, path))
+            .Select(g => g.GetComponent<T>())
+            .Where(c => c != null && c.enabled && c.IsInteractable())
+            .ToList();
+        if (n < found.Count) return found[n];
+        if (!quiet) output.WriteLine("not found: " + path);
+        return null;
+    }
+
+    private static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+}

@@ -1,0 +1,31 @@
+using Xunit;
+
+// J01 boot, J02 Start, J04 quit, J05 back to title.
+public class BootTests
+{
+    [Fact]
+    public void BootShowsTheTitleWithItsMusicAfterTheLogo()
+    {
+        using var p = new Play();
+        string printed = p.Run("wait 1");
+        Assert.Contains("セーブデータが見つかりません", printed);
+        Assert.DoesNotContain("StartButton", p.Screen());
+        printed = p.Run("wait 3");
+        Assert.Contains("sound: BGM キネマティック_01 0.25", printed);
+        Assert.Contains("ver.1.0", p.Screen());
+        Assert.False(Play.Object("Fade").activeSelf);
+    }
+
+    [Fact]
+    public void StartWithNoSaveBeginsTheOpeningTalk()
+    {
+        using var p = new Play();
+        p.Run("wait 4", "click StartButton", "wait 6");
+        Assert.Equal(GM.StateGame.OP, GM.Instance.NowState);
+        Assert.Contains("TalkText: OP talk 1", p.Screen());
+        p.Run("click NextButton", "wait 1");
+        Assert.Contains("TalkText: OP talk 2", p.Screen());
+        p.Run("click SkipButton", "wait 1");
+        Assert.DoesNotContain("TalkText", p.Screen());
+    }
+}
