@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The end of a run: the clear and game-over screens, giving up from the status screen, and the result screen.
+public static partial class SceneBuilder
+{
+    static partial void BuildEnd()
+    {
+        // the clear and game-over screens play their clip, sound, and hide at its end
+        var ui = Get<UIManager>();
+        EndScreen((GameObject)Get(ui, "clearUI"), "ClearText", "ステージクリア！", "Stage clear!");
+        EndScreen((GameObject)Get(ui, "gameOverUI"), "GameOverText", "クリスタルがこわれた…", "The crystal broke...");
+        EndScreen((GameObject)Get(ui, "startUI"), "StartText", "スタート！", "Go!");
+
+        // the result: the run's lines, the score and the coins, the clear mark and the way back
+        var result = Get<ResultUI>();
+        Set(result, "canvasGroup", Add<CanvasGroup>(result.gameObject));
+        Lang(Text("ResultLabels", result.transform), string.Join("\n", ResultLabelsJP), string.Join("\n", ResultLabelsEng));
+        Set(result, "tMP_Text", Text("ResultText", result.transform));
+        Lang(Text("ScoreLabels", result.transform), "スコア\nコイン", "Score\nCoins");
+        Set(result, "scoreText", Text("ScoreText", result.transform));
+        var clear = Obj("ClearMark", result.transform, false);
+        Lang(Text("Label", clear.transform), "クリア！", "Clear!");
+        Set(result, "clearObj", clear);
+        Set(result, "charaImage", Image("ResultChara", result.transform));
+        Set(result, "anime", Anime(Obj("ResultAnime", result.transform), "CharaGameOver", "CharaClear"));
+        Lang(Text("Label", Button("BackButton", result.transform, result.BackTitle).transform), "拠点へ", "Back to base");
+
+        // giving up from the status screen (its exit buttons appear outside the base)
+        var status = Get<CharaStatusUI>();
+        var exit = Find(status.transform, "ExitButton");
+        if (exit == null)
+        {
+            exit = Button("ExitButton", status.transform, status.ExitButton).gameObject;
+            Lang(Text("Label", exit.transform), "あきらめる", "Give up");
+            var buttons = ((GameObject[])Get(status, "buttons") ?? new GameObject[0]).ToList();
+            buttons.Add(exit);
+            Set(status, "buttons", buttons);
+        }
+        if (Get(status, "endUI") == null)
+        {
+            var end = Obj("EndUI", status.transform, false);
+            Lang(Text("Label", end.transform), "ステージをあきらめますか？", "Give up this stage?");
+            Lang(Text("Label", Button("EndButton", end.transform, status.End).transform), "はい", "Yes");
+            Lang(Text("Label", Button("ExitBackButton", end.transform, status.ExitBack).transform), "いいえ", "No");
+            Set(status, "endUI", end);
+        }
+
+        // a stage start resets the support gauge: give it its button if the support part did not
+        var support = Get<SupportManager>();
+        if (Get(support, "supportButton") == null)
+        {
+            var b = Add<SupportButton>(Obj("SupportButton", GameHUD, false));
+            Set(b, "anime", Anime(b.gameObject, "Idle", "Charge", "Shot"));
+            Set(support, "supportButton", b);
+        }
+    }
+
+    static readonly string[] ResultLabelsJP =
+    {
+        "プレイ時間", "レベルアップ", "経験値", "コイン", "宝箱", "オブジェクト", "最大チャージ", "チャージ攻撃", "サポート",
+        "クリスタル被弾", "クリスタルダメージ", "撃破数", "ヒット数", "総ダメージ", "クリティカル", "クリティカル率", "DPS", "最大DPS",
+    };
+    static readonly string[] ResultLabelsEng =
+    {
+        "Time", "Level ups", "Exp", "Coins", "Chests", "Objects", "Best charge", "Charged shots", "Supports",
+        "Crystal hits", "Crystal damage", "Kills", "Hits", "Damage", "Critical hits", "Critical rate", "DPS", "Best DPS",
+    };
+
+    /// <summary>A screen that shows its text and hides when its clip ends (ClearUI's animation events).</summary>
+    static void EndScreen(GameObject go, string textName, string jp, string eng)
+    {
+        Lang(Text(textName, go.transform), jp, eng);
+        Add<ClearUI>(go);
+        Add<Animator>(go).AddState("Show", 2.5f, new AnimationEvent { time = 2.5f, functionName = "AnimeEnd" });
+    }
+
+    static GameObject Find(Transform t, string name)
+    {
+        foreach (Transform child in t)
+        {
+            if (child.gameObject.name == name && child.GetComponent<Button>() != null) return child.gameObject;
+            var found = Find(child, name);
+            if (found != null) return found;
+        }
+        return null;
+    }
+}
