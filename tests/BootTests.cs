@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 // J01 boot, J02 Start, J04 quit, J05 back to title.
@@ -27,5 +28,33 @@ public class BootTests
         Assert.Contains("TalkText: OP talk 2", p.Screen());
         p.Run("click SkipButton", "wait 1");
         Assert.DoesNotContain("TalkText", p.Screen());
+    }
+}
+
+public class BaseTests
+{
+    [Fact]
+    public void StartAfterTheOpeningGoesToTheBaseAndBackTitleSaves()
+    {
+        using var p = Play.InBase();
+        Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
+        Assert.True(Play.Object("Base").activeSelf);
+        Assert.False(Play.Object("Title").activeSelf);
+        CoinManager.Instance.CoinPlus(7);
+        string printed = p.Run("click BackTitleButton", "wait 2");
+        Assert.Contains("sound: SE 決定ボタンを押す2", printed);
+        Assert.True(Play.Object("Title").activeSelf);
+        Assert.False(Play.Object("Base").activeSelf);
+        using var again = new Play(p.Dir);
+        again.Run("wait 4");
+        Assert.Equal(7, CoinManager.Instance.GetCoinCount);
+    }
+
+    [Fact]
+    public void QuitEndsTheProgram()
+    {
+        using var p = new Play();
+        p.Run("wait 4", "click QuitButton");
+        Assert.True(Engine.QuitRequested);
     }
 }

@@ -17,14 +17,27 @@ public sealed class Play : IDisposable
     private readonly Runner runner;
     private readonly bool ownDir;
 
-    public Play(string dir = null)
+    public Play(string dir = null, bool own = false)
     {
-        ownDir = dir == null;
+        ownDir = dir == null || own;
         Dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Dir);
         Console.SetOut(output);
         SceneBuilder.Build();
         runner = new Runner(output);
+    }
+
+    /// <summary>A run whose save says the opening was seen (a first run marks it and saves), started into the base.</summary>
+    public static Play InBase()
+    {
+        var first = new Play();
+        first.Run("wait 2");
+        GameDataManager.Instance.SetOP();
+        SaveLoadManager.Instance.SaveAll();
+        first.Dispose(keep: true);
+        var p = new Play(first.Dir, own: true);
+        p.Run("wait 4", "click StartButton", "wait 2");
+        return p;
     }
 
     /// <summary>Runs the typed lines and returns what was printed meanwhile.</summary>
@@ -42,10 +55,12 @@ public sealed class Play : IDisposable
     /// <summary>The scene's object of that name (the first made).</summary>
     public static GameObject Object(string name) => System.Linq.Enumerable.First(Engine.AllGameObjects, g => g.name == name);
 
-    public void Dispose()
+    public void Dispose() => Dispose(keep: false);
+
+    private void Dispose(bool keep)
     {
         Console.SetOut(console);
         Engine.Reset();
-        if (ownDir) Directory.Delete(Dir, true);
+        if (ownDir && !keep && Directory.Exists(Dir)) Directory.Delete(Dir, true);
     }
 }

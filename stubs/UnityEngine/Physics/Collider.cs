@@ -48,6 +48,7 @@ namespace UnityEngine
             Vector3 s = t.lossyScale;
             Vector3 e = new Vector3(Math.Abs(halfSize.x * s.x), Math.Abs(halfSize.y * s.y), Math.Abs(halfSize.z * s.z));
             Quaternion r = t.rotation;
+            if (r.x == 0f && r.y == 0f && r.z == 0f) return new Bounds(t.TransformPoint(center), e * 2f);
             Vector3 ax = r * Vector3.right, ay = r * Vector3.up, az = r * Vector3.forward;
             var world = new Vector3(
                 Math.Abs(ax.x) * e.x + Math.Abs(ay.x) * e.y + Math.Abs(az.x) * e.z,

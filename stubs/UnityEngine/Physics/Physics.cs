@@ -5,6 +5,7 @@
 // scripts of both objects. As in Unity, a pair whose collider is disabled, deactivated or destroyed ends without Exit.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -61,6 +62,26 @@ namespace UnityEngine
     {
         private const float Touch = 1e-3f;
 
+        // a world axis-aligned box as plain floats
+        private struct Box
+        {
+            public float x0, y0, z0, x1, y1, z1;
+
+            public Box(Bounds b)
+            {
+                Vector3 lo = b.min, hi = b.max;
+                x0 = lo.x; y0 = lo.y; z0 = lo.z; x1 = hi.x; y1 = hi.y; z1 = hi.z;
+            }
+
+            public void Shift(Vector3 d)
+            {
+                x0 += d.x; x1 += d.x; y0 += d.y; y1 += d.y; z0 += d.z; z1 += d.z;
+            }
+
+            public bool Overlaps(in Box o) =>
+                x0 <= o.x1 + Touch && x1 >= o.x0 - Touch && y0 <= o.y1 + Touch && y1 >= o.y0 - Touch && z0 <= o.z1 + Touch && z1 >= o.z0 - Touch;
+        }
+
         private static List<(Collider a, Collider b, bool trigger)> pairs = new List<(Collider, Collider, bool)>();
         private static HashSet<(Collider, Collider)> pairSet = new HashSet<(Collider, Collider)>();
 
@@ -74,25 +95,45 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             var colliders = new List<Collider>();
-            var bodies = new List<Rigidbody>();
             foreach (Collider col in Engine.colliders)
                 if (col.Live) colliders.Add(col);
-            foreach (Rigidbody rb in Engine.bodies)
-                if (!rb.isDestroyed && rb.gameObject.activeInHierarchy) bodies.Add(rb);
+            int n = colliders.Count;
+            var boxes = new Box[n];
+            var owner = new Rigidbody[n];
+            var own = new Dictionary<Rigidbody, List<int>>();
+            for (int i = 0; i < n; i++)
+            {
+                boxes[i] = new Box(colliders[i].bounds);
+                Rigidbody rb = colliders[i].attachedRigidbody;
+                owner[i] = rb;
+                if (rb == null) continue;
+                if (!own.TryGetValue(rb, out List<int> list)) own[rb] = list = new List<int>();
+                list.Add(i);
+            }
 
-            var attached = new Dictionary<Collider, Rigidbody>();
-            foreach (Collider col in colliders) attached[col] = col.attachedRigidbody;
-            foreach (Rigidbody rb in bodies) Move(rb, dt, colliders, attached);
-            Contacts(colliders, attached);
+            foreach (Rigidbody rb in Engine.bodies.ToArray())
+            {
+                if (rb.isDestroyed || !rb.gameObject.activeInHierarchy) continue;
+                own.TryGetValue(rb, out List<int> mine);
+                Move(rb, dt, colliders, boxes, owner, mine ?? new List<int>());
+            }
+            Contacts(colliders, boxes, owner);
         }
 
-        private static void Move(Rigidbody rb, float dt, List<Collider> colliders, Dictionary<Collider, Rigidbody> attached)
+        private static void Shift(List<int> mine, Box[] boxes, Vector3 d)
+        {
+            foreach (int i in mine) boxes[i].Shift(d);
+        }
+
+        private static void Move(Rigidbody rb, float dt, List<Collider> colliders, Box[] boxes, Rigidbody[] owner, List<int> mine)
         {
             Transform t = rb.transform;
             if (rb.hasMoveTarget)
             {
                 rb.hasMoveTarget = false;
+                Vector3 from = t.position;
                 t.position = rb.moveTarget;
+                Shift(mine, boxes, t.position - from);
             }
             if (rb.isKinematic)
             {
@@ -106,76 +147,78 @@ namespace UnityEngine
             rb.pendingVelocityChange = Vector3.zero;
             v += a * dt;
 
-            var own = new List<Collider>();
-            var before = new List<Bounds>();
-            foreach (Collider c in colliders)
+            var solid = new List<int>();
+            var bottoms = new List<float>();
+            foreach (int i in mine)
             {
-                if (c.isTrigger || attached[c] != rb) continue;
-                own.Add(c);
-                before.Add(c.bounds);
+                if (colliders[i].isTrigger) continue;
+                solid.Add(i);
+                bottoms.Add(boxes[i].y0);
             }
 
-            t.position = t.position + v * dt;
+            Vector3 step = v * dt;
+            t.position = t.position + step;
+            Shift(mine, boxes, step);
 
             // land on solid colliders that were below
-            if (v.y <= 0f && own.Count > 0)
+            if (v.y <= 0f && solid.Count > 0)
             {
                 float push = 0f;
-                for (int i = 0; i < own.Count; i++)
+                for (int k = 0; k < solid.Count; k++)
                 {
-                    Bounds now = own[i].bounds;
-                    foreach (Collider g in colliders)
+                    Box b = boxes[solid[k]];
+                    for (int j = 0; j < boxes.Length; j++)
                     {
-                        if (g.isTrigger || attached[g] == rb) continue;
-                        Bounds gb = g.bounds;
-                        Vector3 n0 = now.min, n1 = now.max, g0 = gb.min, g1 = gb.max;
-                        if (!(n0.x < g1.x && n1.x > g0.x && n0.z < g1.z && n1.z > g0.z)) continue;
-                        if (before[i].min.y >= g1.y - 0.01f && n0.y < g1.y) push = Math.Max(push, g1.y - n0.y);
+                        ref Box g = ref boxes[j];
+                        if (!(b.x0 < g.x1 && b.x1 > g.x0 && b.z0 < g.z1 && b.z1 > g.z0)) continue;
+                        if (ReferenceEquals(owner[j], rb) || colliders[j].isTrigger) continue;
+                        if (bottoms[k] >= g.y1 - 0.01f && b.y0 < g.y1) push = Math.Max(push, g.y1 - b.y0);
                     }
                 }
                 if (push > 0f)
                 {
-                    t.position = t.position + new Vector3(0f, push, 0f);
+                    var up = new Vector3(0f, push, 0f);
+                    t.position = t.position + up;
+                    Shift(mine, boxes, up);
                     v.y = 0f;
                 }
             }
             rb.linearVelocity = v;
         }
 
-        private static bool Overlap(Bounds a, Bounds b)
-        {
-            Vector3 a0 = a.min, a1 = a.max, b0 = b.min, b1 = b.max;
-            return a0.x <= b1.x + Touch && a1.x >= b0.x - Touch
-                && a0.y <= b1.y + Touch && a1.y >= b0.y - Touch
-                && a0.z <= b1.z + Touch && a1.z >= b0.z - Touch;
-        }
-
-        private static void Contacts(List<Collider> colliders, Dictionary<Collider, Rigidbody> attached)
+        private static void Contacts(List<Collider> colliders, Box[] boxes, Rigidbody[] owner)
         {
             int n = colliders.Count;
-            var bounds = new Bounds[n];
-            var bodies = new Rigidbody[n];
-            for (int i = 0; i < n; i++)
+            // sweep along x, then keep the pairs in creation order
+            var order = new int[n];
+            for (int i = 0; i < n; i++) order[i] = i;
+            Array.Sort(order, (p, q) => boxes[p].x0.CompareTo(boxes[q].x0) != 0 ? boxes[p].x0.CompareTo(boxes[q].x0) : p.CompareTo(q));
+            var found = new List<(int i, int j)>();
+            var open = new List<int>();
+            foreach (int k in order)
             {
-                bounds[i] = colliders[i].bounds;
-                bodies[i] = attached[colliders[i]];
+                open.RemoveAll(o => boxes[o].x1 + Touch < boxes[k].x0 - Touch);
+                foreach (int o in open)
+                {
+                    int i = Math.Min(o, k), j = Math.Max(o, k);
+                    Rigidbody ra = owner[i], rb = owner[j];
+                    if (ra == null && rb == null) continue;
+                    if (ra != null && ra == rb) continue;
+                    if (!boxes[i].Overlaps(boxes[j])) continue;
+                    bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
+                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
+                    found.Add((i, j));
+                }
+                open.Add(k);
             }
+            found.Sort((p, q) => p.i != q.i ? p.i.CompareTo(q.i) : p.j.CompareTo(q.j));
 
             var now = new List<(Collider a, Collider b, bool trigger)>();
             var nowSet = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < n; i++)
+            foreach (var (i, j) in found)
             {
-                for (int j = i + 1; j < n; j++)
-                {
-                    Rigidbody ra = bodies[i], rb = bodies[j];
-                    if (ra == null && rb == null) continue;
-                    if (ra != null && ra == rb) continue;
-                    bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
-                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
-                    if (!Overlap(bounds[i], bounds[j])) continue;
-                    now.Add((colliders[i], colliders[j], trigger));
-                    nowSet.Add((colliders[i], colliders[j]));
-                }
+                now.Add((colliders[i], colliders[j], colliders[i].isTrigger || colliders[j].isTrigger));
+                nowSet.Add((colliders[i], colliders[j]));
             }
 
             List<(Collider a, Collider b, bool trigger)> previous = pairs;
@@ -205,20 +248,20 @@ namespace UnityEngine
             }
         }
 
-        private static void Trigger(Collider a, Collider b, Func<Messages, System.Reflection.MethodInfo> message)
+        private static void Trigger(Collider a, Collider b, Func<Messages, MethodInfo> message)
         {
             Deliver(a, message, b);
             Deliver(b, message, a);
         }
 
-        private static void Collide(Collider a, Collider b, Func<Messages, System.Reflection.MethodInfo> message)
+        private static void Collide(Collider a, Collider b, Func<Messages, MethodInfo> message)
         {
             Deliver(a, message, new Collision(b, b.attachedRigidbody));
             Deliver(b, message, new Collision(a, a.attachedRigidbody));
         }
 
         // To the scripts (enabled or not) of the collider's object and, if elsewhere, of its Rigidbody's object.
-        private static void Deliver(Collider self, Func<Messages, System.Reflection.MethodInfo> message, object arg)
+        private static void Deliver(Collider self, Func<Messages, MethodInfo> message, object arg)
         {
             if (self.isDestroyed) return;
             GameObject go = self.gameObject;
@@ -227,12 +270,12 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != go) DeliverTo(rb.gameObject, message, arg);
         }
 
-        private static void DeliverTo(GameObject go, Func<Messages, System.Reflection.MethodInfo> message, object arg)
+        private static void DeliverTo(GameObject go, Func<Messages, MethodInfo> message, object arg)
         {
             foreach (Component c in go.components.ToArray())
             {
                 if (c.isDestroyed || !go.activeInHierarchy || !(c is MonoBehaviour)) continue;
-                System.Reflection.MethodInfo m = message(c.messages);
+                MethodInfo m = message(c.messages);
                 if (m != null) Messages.Send(c, m, arg);
             }
         }
