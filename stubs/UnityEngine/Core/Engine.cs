@@ -1,7 +1,7 @@
 // The stand-in engine's runtime (not a Unity API): it keeps every object, runs frames the way Unity's player loop does,
 // and holds the input device state. Used by the start program, the tests and the other stand-ins.
 // One frame (Step): input edges; the clock (deltaTime = FrameTime * timeScale); Start for components before their first
-// Update; FixedUpdate and physics for each fixed step the scaled time needs (none while timeScale is 0); Update;
+// FixedUpdate/Update; FixedUpdate and physics for each fixed step the scaled time needs (none while timeScale is 0); Update;
 // coroutines; Animators and their events; TweenTick; LateUpdate; then the objects destroyed this frame (or whose
 // Destroy(obj, t) is due) get OnDisable/OnDestroy and go.
 using System;
@@ -151,6 +151,7 @@ namespace UnityEngine
                 }
             }
 
+            StartPending(); // those made by FixedUpdate or physics messages
             foreach (Component c in updaters.ToArray())
                 if (Runs(c)) Messages.Send(c, c.messages.Update);
 
