@@ -194,7 +194,13 @@ public static partial class SceneBuilder
         Set(player, "anime", Anime(Obj("Sprite", go.transform), "Idle", "Run", "Debuff", "Charge", "Charge2", "Attack", "GameOver", "Wai"));
         Set(player, "playerSpriteChange", Add<PlayerSpriteChange>(Obj("SpriteChange", go.transform)));
         Set(player, "attackManager", Add<AttackManager>(go));
-        Set(player, "playerBuffManager", Add<PlayerBuffManager>(Obj("Buffs", go.transform)));
+        var buffs = Add<PlayerBuffManager>(Obj("Buffs", go.transform));
+        Set(player, "playerBuffManager", buffs);
+        var dark = Add<Animator>(Obj("Dark", buffs.transform));
+        dark.AddState("Idle", "DarkNone", 1f, true);
+        dark.AddState("Start", "DarkMain", 1f, true);
+        dark.AddState("End", "DarkEnd", 0.5f, false);
+        Set(buffs, "darkAnime", dark);
         Get<GM>().player = player;
         Set(Get<CameraController>(), "target", go.transform);
     }

@@ -186,7 +186,7 @@ public static partial class SceneBuilder
         {
             foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                 if (f.GetValue(c) != null) continue;
                 object v = Default(f.FieldType, f.Name, c.transform);
                 if (v != null) f.SetValue(c, v);
