@@ -40,7 +40,7 @@ public class BaseTests
         Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
         Assert.True(Play.Object("Base").activeSelf);
         Assert.False(Play.Object("Title").activeSelf);
-        CoinManager.Instance.CoinPlus(7);
+        CoinManager.Instance.AddCoinOther(7);
         string printed = p.Run("click BackTitleButton", "wait 2");
         Assert.Contains("sound: SE 決定ボタンを押す2", printed);
         Assert.True(Play.Object("Title").activeSelf);

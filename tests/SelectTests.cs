@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -26,6 +27,7 @@ public class SelectTests : IDisposable
         var p = new Play(dir);
         p.Run("wait 4", "click StartButton", "wait 2");
         Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
+        Assert.Equal(0, Engine.ExceptionCount);
         return p;
     }
 
@@ -33,6 +35,7 @@ public class SelectTests : IDisposable
     private Play Reload(Play p)
     {
         p.Run("click BackTitleButton", "wait 2");
+        Assert.Equal(0, Engine.ExceptionCount);
         p.Dispose();
         var next = new Play(dir);
         next.Run("wait 4");
@@ -88,6 +91,7 @@ public class SelectTests : IDisposable
         p.Run("click InventorySlot3", "wait 1");
         Assert.False(Play.Object("ActionSelectUI").activeSelf);
         Assert.Equal("lockedSlot", Sprite("Inventory3", "Icon"));
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -120,6 +124,7 @@ public class SelectTests : IDisposable
         Assert.Contains("no button: UnlockButton", p.Run("click UnlockButton"));
         Assert.Equal(CharaName.Cuel, GM.Instance.charaName);
         Assert.Equal(500, CoinManager.Instance.GetCoinCount);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -130,7 +135,7 @@ public class SelectTests : IDisposable
         Assert.Contains("sound: SE パパッ", printed);
         Assert.Contains("StickSlimeText: Nice colour!", p.Screen());
         Assert.Equal(1, CharaManager.Instance.GetCurrentColorIndex);
-        var sprites = (UnityEngine.Sprite[])SceneBuilder.Get(Play.Object("SpriteChange").GetComponent<PlayerSpriteChange>(), "sprites");
+        var sprites = (Sprite[])SceneBuilder.Get(Play.Object("SpriteChange").GetComponent<PlayerSpriteChange>(), "sprites");
         Assert.Equal("CuelPink", sprites[0].name);
 
         p.Run("click ColorButton", "wait 1");
