@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CI.QuickSave;
 using Xunit;
 
 // J11 item shop, J12 main shop, J13 Maido's shop, J14 slime shop, and a purchase refused for want of coins.
@@ -10,6 +11,12 @@ public class ShopTests : IDisposable
     public void Dispose() => Directory.Delete(dir, true);
 
     private static int Coins => CoinManager.Instance.GetCoinCount;
+
+    /// <summary>What the save file holds under that key.</summary>
+    private static SaveData Saved(string key) => QuickSaveReader.Create("SaveData", new QuickSaveSettings
+    {
+        SecurityMode = SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CompressionMode.Gzip,
+    }).Read<SaveData>(key);
 
     /// <summary>A save that has seen the opening, with the coins (and progress) given, then a run that starts into the base.</summary>
     private Play AtBase(int coins, Action progress = null)
@@ -23,8 +30,8 @@ public class ShopTests : IDisposable
             SaveLoadManager.Instance.SaveAll();
         }
         var p = new Play(dir);
-        string o = p.Run("wait 4", "click StartButton", "wait 2");
-        Assert.True(GM.StateGame.Base == GM.Instance.NowState, o);
+        p.Run("wait 4", "click StartButton", "wait 2");
+        Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
         return p;
     }
 
@@ -73,15 +80,15 @@ public class ShopTests : IDisposable
             p.Run("click BuyButton", "wait 0.5"); // Exp Pack 300, held until the next stage
             Assert.Contains("Name: Exp Pack 300\nInfo: About Exp Pack 300\nPrice: Owned", p.Screen());
             Assert.Equal(200, Coins);
-            p.Run("click CloseButton", "wait 0.5");
+            p.Run("click CloseButton", "wait 0.5"); // saves
+            Assert.Equal(speed + 1, Saved("CharaManager").baseData.moveSpeed);
+            Assert.Contains("exp_pack_300", Saved("StartData").startExpKeys);
+            Assert.Equal(200, Saved("Coin").coinCount);
         }
         using (var p = new Play(dir))
         {
             p.Run("wait 4");
             Assert.True(ShopManager.Instance.IsAlreadyBought("player_speed_10"));
-            Assert.Equal(speed + 1, CharaManager.Instance.baseData.moveSpeed);
-            Assert.True(StartManager.Instance.ContainsExpBoost("exp_pack_300"));
-            Assert.Equal(200, Coins);
         }
     }
 
@@ -111,13 +118,13 @@ public class ShopTests : IDisposable
             Assert.Equal(400, Coins);
             Assert.Equal(10, CharaManager.Instance.slimePlusData.hpPlus);
             Assert.Equal(5f, CharaManager.Instance.slimePlusData.moveSpeed);
-            p.Run("click CloseButton", "wait 0.5");
+            p.Run("click CloseButton", "wait 0.5"); // saves
+            Assert.Equal(10, Saved("CharaManager").slimePlusData.hpPlus);
+            Assert.Equal(5f, Saved("CharaManager").slimePlusData.moveSpeed);
         }
         using (var p = new Play(dir))
         {
             p.Run("wait 4");
-            Assert.Equal(10, CharaManager.Instance.slimePlusData.hpPlus);
-            Assert.Equal(5f, CharaManager.Instance.slimePlusData.moveSpeed);
             Assert.True(SlimeShopManager.Instance.IsAlreadyBought("slime_green"));
         }
     }
@@ -133,13 +140,10 @@ public class ShopTests : IDisposable
             Assert.Contains("no button: BuyButton", p.Run("click BuyButton"));
             Assert.Equal(1000, Coins);
             Assert.Equal(hits, CharaManager.Instance.baseData.hitCount);
-            p.Run("click CloseButton", "wait 0.5");
-        }
-        using (var p = new Play(dir))
-        {
-            p.Run("wait 4");
-            Assert.False(ShopManager.Instance.IsAlreadyBought("player_hit_1"));
-            Assert.Equal(1000, Coins);
+            p.Run("click CloseButton", "wait 0.5"); // saves
+            Assert.Equal(1000, Saved("Coin").coinCount);
+            var shop = Saved("Shop");
+            Assert.False(shop.shopPurchaseValues[shop.shopPurchaseKeys.IndexOf("player_hit_1")].purchased);
         }
     }
 }
