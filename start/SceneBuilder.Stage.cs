@@ -332,23 +332,6 @@ public static partial class SceneBuilder
         Get<UIManager>().AttackCoolTimeTex = Image("AttackCoolTime", GameHUD);
         var warning = (GameObject)Get(Get<UIManager>(), "warningObj");
         Lang(Text("Label", warning.transform), "ボスが来る！", "WARNING: the boss is coming!");
-
-        // the equipped items: icon, level, gauge and the selection mark
-        var level = Get<LevelUPItemManager>();
-        if (((InventoryUI[])Get(level, "inventoryUIs"))?.Length == 5) return;
-        var slots = new InventoryUI[5];
-        for (int i = 0; i < 5; i++)
-        {
-            var go = Obj("Item" + (i + 1), GameHUD);
-            slots[i] = Add<InventoryUI>(go);
-            Set(slots[i], "icon", Image("Icon", go.transform));
-            Set(slots[i], "levelText", Text("ItemLevel" + (i + 1), go.transform));
-            Set(slots[i], "expGage", Image("ExpGage", go.transform));
-            Set(slots[i], "selectObj", Obj("Selected", go.transform, false));
-        }
-        Set(level, "inventoryUIs", slots);
-        Set(level, "locked", Sprite("locked"));
-        Set(level, "emptySprite", Sprite("empty"));
     }
 
     // ---- stage select ----

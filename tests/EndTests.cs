@@ -36,28 +36,29 @@ public class EndTests
             Assert.True(int.Parse(score[0].Replace(",", "")) >= 3000); // the clear bonus
             Assert.Equal(score[1], CoinManager.Instance.GetCoinCount.ToString("N0")); // the pickups and the bonus coins
             Assert.Equal(1, GameDataManager.Instance.GetStageClearCount(StageEdition.Story, 0));
-            Assert.Contains("Lv.2", p.Screen());
+            Assert.Equal("Lv.2", Level(1));
 
             p.Run("click BackButton", "wait 2");
             Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
-            Assert.Contains("ItemLevel1: Lv.1", p.Screen()); // levels reset at the base
+            Assert.Equal("Lv.1", Level(1)); // levels reset at the base
             Assert.True(Play.Object("StageSelectButton").activeInHierarchy);
+            Assert.Equal(0, Engine.ExceptionCount);
         }
-        using (var p = new Play(dir))
+        using (var p = new Play(dir, own: true))
         {
             p.Run("wait 4", "click StartButton", "wait 2", "click StageSelectButton");
             string screen = p.Screen();
             Assert.Contains("Name: Forest", screen);
             Assert.Single(screen.Split('\n'), l => l == "Name: ???");
             Assert.True(CoinManager.Instance.GetCoinCount > 0);
+            Assert.Equal(0, Engine.ExceptionCount);
         }
-        Directory.Delete(dir, true);
     }
 
     [Fact]
     public void EnemiesWalkIntoAndShootTheCrystalUntilItBreaks()
     {
-        using var p = AtBase();
+        using var p = Play.InBase();
         StartStage0(p);
         p.Run("move 1 0 2"); // out of the enemies' lane: they go by
         Until(p, () => p.Screen().Contains("BulletHP"));
@@ -77,12 +78,13 @@ public class EndTests
         Assert.Equal(0, GameDataManager.Instance.GetStageClearCount(StageEdition.Story, 0));
         p.Run("click BackButton", "wait 2");
         Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
     public void GivingUpFromTheStatusScreenEndsTheRun()
     {
-        using var p = AtBase();
+        using var p = Play.InBase();
         StartStage0(p);
         p.Run("press Esc");
         Assert.True(Play.Object("CharaStatusUI").activeSelf);
@@ -98,5 +100,6 @@ public class EndTests
         Assert.False(Play.Object("CharaStatusUI").activeSelf);
         Assert.Contains("ResultText: ", p.Screen());
         Assert.False(GameDataManager.Instance.stageClear);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 }

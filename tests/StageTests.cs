@@ -7,17 +7,6 @@ using Xunit;
 // J27 kills and drops, J28 pickups, J29 item levels.
 public class StageTests
 {
-    /// <summary>A run that has seen the opening, at the base.</summary>
-    internal static Play AtBase(Action beforeStart = null)
-    {
-        var p = new Play();
-        p.Run("wait 4");
-        GameDataManager.Instance.SetOP();
-        beforeStart?.Invoke();
-        p.Run("click StartButton", "wait 2");
-        return p;
-    }
-
     /// <summary>Waits (at most s seconds) until the condition holds.</summary>
     internal static void Until(Play p, Func<bool> done, float s = 60)
     {
@@ -25,20 +14,22 @@ public class StageTests
         Assert.True(done());
     }
 
+    /// <summary>The level shown in the HUD's item slot (from 1).</summary>
+    internal static string Level(int slot) => Play.Object("Inventory" + slot).transform.Find("Level").GetComponent<TMPro.TMP_Text>().text;
+
     internal static void StartStage0(Play p)
     {
         p.Run("click StageSelectButton", "click StageRow(Clone)/Button", "click GameStartButton");
         Until(p, () => GM.Instance.NowState == GM.StateGame.Game);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
     public void StageSelectShowsTheOpenStageAndStartsIt()
     {
-        using var p = AtBase(() =>
-        {
-            StartManager.Instance.AddExpBoost("exp_pack_200", 200);
-            StartManager.Instance.RegisterBuff(EffectID.CatNail);
-        });
+        using var p = Play.InBase();
+        StartManager.Instance.AddExpBoost("exp_pack_200", 200); // bought in the shops
+        StartManager.Instance.RegisterBuff(EffectID.CatNail);
         p.Run("click StageSelectButton");
         string screen = p.Screen();
         Assert.Contains("Name: Grassland", screen);
@@ -68,7 +59,7 @@ public class StageTests
     [Fact]
     public void TheFightMovesShootsChargesAndFreezesForTheBoss()
     {
-        using var p = AtBase();
+        using var p = Play.InBase();
         StartStage0(p);
         Transform player = GM.Instance.player.transform;
         p.Run("move 1 0 1");
@@ -94,32 +85,32 @@ public class StageTests
         Assert.Contains("sound: SE ビーム砲チャージ", printed);
         Assert.Contains("sound: SE ビーム砲2", printed); // a charged shot (x2 and more)
         Assert.Equal(1, GameDataManager.Instance.currentStage.chargeAttackCount);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
     public void KillsDropExpCoinsAndHealingThatLevelTheChosenItem()
     {
-        using var p = AtBase(() =>
-        {
-            LevelUPItemManager.Instance.SetItem(0, SceneBuilder.Items["bomb"]);
-            LevelUPItemManager.Instance.SetItem(1, SceneBuilder.Items["fire"]);
-        });
+        using var p = Play.InBase();
+        LevelUPItemManager.Instance.SetItem(0, SceneBuilder.Items["bomb"]); // equipped in the loadout
+        LevelUPItemManager.Instance.SetItem(1, SceneBuilder.Items["fire"]);
         StartStage0(p);
         p.Run("press 2");
         Until(p, () => p.Screen().Contains("Kill: 1"));
         Until(p, () => p.Screen().Contains("Coin: 10"), 20); // the shooter's coin, picked up
-        Assert.Contains("ItemLevel1: Lv.1", p.Screen());
+        Assert.Equal("Lv.1", Level(1));
 
         Until(p, () => GM.Instance.NowState == GM.StateGame.Clear);
         float hp = GM.Instance.crystal.GetComponent<Crystal>().GetHP;
         p.Run("wait 3");
         Assert.Equal(hp + 30, GM.Instance.crystal.GetComponent<Crystal>().GetHP); // the boss's heal
         Assert.Contains("Kill: 4", p.Screen());
-        Assert.Contains("ItemLevel2: Lv.2", p.Screen()); // slot 2 took 70 % of the exp
-        Assert.Contains("ItemLevel1: Lv.1", p.Screen());
+        Assert.Equal("Lv.2", Level(2)); // slot 2 took 70 % of the exp
+        Assert.Equal("Lv.1", Level(1));
 
         // the demo flag keeps the elemental procs off even with the bomb and fire items on
         Assert.False(CharaManager.Instance.GetBombCheck(10, 0) || CharaManager.Instance.GetFireCheck(10, 0));
         Assert.DoesNotContain(Engine.AllGameObjects, g => g.name.StartsWith("Attribute") && g.name.EndsWith("(Clone)") && g.activeSelf);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 }
