@@ -32,7 +32,7 @@ public static partial class SceneBuilder
         BuildPlayerAttack();
         BuildHud();
 
-        // stages: each the next one's key
+        // Story stages 0-2: each opens once the one before it is cleared; a wave of small ones, then the boss
         var slime = Enemies["Slime"];
         var shooter = Enemies["Shooter"];
         var boss = Enemies["Boss"];
