@@ -38,8 +38,8 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     public bool bossWait { get; private set; }
 
     /// <summary>
-    /// UIs that registered themselves as open; while any remain, UIUpdate ignores the Esc toggle of
-    /// the status screen.
+    /// UIs that registered themselves as open; while any other than the status screen remain,
+    /// UIUpdate ignores the Esc toggle of the status screen.
     /// </summary>
     private HashSet<IUI> openedUIs = new HashSet<IUI>();
     public bool HasOpenedUI => openedUIs.Count > 0;
@@ -191,7 +191,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 
     /// <summary>
     /// The credits button shows once any ending is recorded. The Esc toggle only works in the Base
-    /// or Game state and only while no registered UI is open.
+    /// or Game state and only while no registered UI other than the status screen is open.
     /// </summary>
     public void UIUpdate()
     {
@@ -205,7 +205,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
             return;
         }
 
-        if (HasOpenedUI)
+        if (openedUIs.Count > (openedUIs.Contains(charaStatusUI) ? 1 : 0))
         {
             return;
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's AudioSource and AudioClip: nothing is heard; each sound the game starts is printed as
-// "sound: <object> <clip> <volume>" (Play prints the source's volume, PlayOneShot volume * volumeScale). As in Unity,
+// "sound: <object> <clip> <volume>" (Play prints the source's volume, PlayOneShot volume * volumeScale; a new volume
+// of a playing source prints "sound: <object> <clip> <volume> (volume)", as it is heard from then on). As in Unity,
 // a disabled source or one on an inactive object plays nothing (a warning is printed).
 using System;
 using System.Globalization;
@@ -30,7 +31,13 @@ namespace UnityEngine
         public float volume
         {
             get => m_Volume;
-            set => m_Volume = Math.Clamp(value, 0f, 1f);
+            set
+            {
+                float v = Math.Clamp(value, 0f, 1f);
+                bool heard = v != m_Volume && isPlaying;
+                m_Volume = v;
+                if (heard) Console.WriteLine("sound: " + gameObject.name + " " + m_Clip.name + " " + v.ToString("0.###", CultureInfo.InvariantCulture) + " (volume)");
+            }
         }
 
         public float pitch

@@ -1,0 +1,87 @@
+using CI.QuickSave;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J06 options, J07 save and load, J08 the status screen and item presets.
+public class StatusTests
+{
+    static string Sprite(string name) => Play.Object(name).GetComponent<Image>().sprite.name;
+
+    static SaveData Saved(string key) => QuickSaveReader.Create("SaveData", new QuickSaveSettings
+    {
+        SecurityMode = SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CompressionMode.Gzip,
+    }).Read<SaveData>(key);
+
+    [Fact]
+    public void OptionsChangeVolumesLanguageAndDamageTextAndSaveOnClose()
+    {
+        using var p = new Play();
+        p.Run("wait 4", "click OptionButton", "wait 1");
+        Assert.True(Play.Object("OptionUI").activeSelf);
+        string printed = p.Run("slide BGMSlider 0.6", "slide SESlider 0.9", "choose LangDropdown 0", "click DamageTextToggle");
+        Assert.Contains("sound: BGM キネマティック_01 0.6 (volume)", printed);
+        Assert.Contains("sound: SE 決定ボタンを押す2 0.9", printed);
+        Assert.Contains("Label: スタート", p.Screen());
+        Assert.Equal("購入済", GM.Instance.GetMessage("購入済"));
+        Assert.False(GM.Instance.systemData.damageText);
+
+        p.Run("choose LangDropdown 1");
+        Assert.Contains("Label: Start", p.Screen());
+        Assert.Equal("Purchased", GM.Instance.GetMessage("購入済"));
+
+        p.Run("press Esc", "wait 1");
+        Assert.False(Play.Object("OptionUI").activeSelf);
+        var saved = Saved("systemData").systemData;
+        Assert.Equal(0.6f, saved.bgmVolume, 3);
+        Assert.False(saved.langJP);
+        Assert.False(saved.damageText);
+    }
+
+    [Fact]
+    public void ASecondRunShowsTheCoinsLanguageOptionsAndProgressOfTheFirst()
+    {
+        using var first = new Play();
+        Assert.Contains("セーブデータが見つかりません", first.Run("wait 4"));
+        CoinManager.Instance.CoinPlus(120);
+        GameDataManager.Instance.SetOP();
+        first.Run("click OptionButton", "wait 1", "choose LangDropdown 0", "slide BGMSlider 0.5", "press Esc", "wait 1");
+
+        using var second = new Play(first.Dir);
+        string printed = second.Run("wait 4");
+        Assert.DoesNotContain("セーブデータが見つかりません", printed);
+        Assert.DoesNotContain("error:", printed);
+        Assert.Contains("sound: BGM キネマティック_01 0.5", printed);
+        Assert.Contains("Label: スタート", second.Screen());
+        second.Run("click StartButton", "wait 2");
+        Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
+        Assert.Contains("Coin: 120", second.Screen());
+    }
+
+    [Fact]
+    public void EscInTheBaseShowsTheStatusStopsTimeAndPresetsLoadTheirSlots()
+    {
+        using var p = Play.InBase();
+        LevelUPItemManager.Instance.preset1[0] = "glove";
+        p.Run("press Esc", "wait 1");
+        Assert.Equal(0f, Time.timeScale);
+        string screen = p.Screen();
+        Assert.Contains("CharaName: Cuel", screen);
+        Assert.Contains("CharaData: Normal\n    5\n    1", screen);
+        Assert.Contains("UpData: Normal", screen);
+        Assert.False(Play.Object("ExitButton").activeSelf);
+        Assert.Equal("GoldCrystal", Sprite("CrystalIcon"));
+        Assert.Equal("none", Sprite("SupportIcon"));
+        Assert.Equal("none", Sprite("Slot1"));
+        Assert.Equal("lock", Sprite("Slot3"));
+
+        p.Run("click Preset2");
+        Assert.Equal("Power Glove0", Sprite("Slot1"));
+        Assert.False(Play.Object("Preset2").GetComponent<Button>().interactable);
+
+        p.Run("press Esc", "wait 1");
+        Assert.False(Play.Object("CharaStatusUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1, Saved("Inventory").presetNum);
+    }
+}
