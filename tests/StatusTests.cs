@@ -50,7 +50,7 @@ public class StatusTests
         using var second = new Play(first.Dir);
         string printed = second.Run("wait 4");
         Assert.DoesNotContain("セーブデータが見つかりません", printed);
-        Assert.DoesNotContain("error:", printed);
+        Assert.Equal(0, Engine.ExceptionCount);
         Assert.Contains("sound: BGM キネマティック_01 0.5", printed);
         Assert.Contains("Label: スタート", second.Screen());
         second.Run("click StartButton", "wait 2");
@@ -83,5 +83,19 @@ public class StatusTests
         Assert.False(Play.Object("CharaStatusUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, Saved("Inventory").presetNum);
+    }
+
+    [Fact]
+    public void EscClosesTheOptionsOverTheBaseWithoutOpeningTheStatusScreen()
+    {
+        using var p = Play.InBase();
+        p.Run("click OptionButton", "wait 1");
+        Assert.Equal(0f, Time.timeScale);
+        p.Run("press Esc", "wait 1");
+        Assert.False(Play.Object("OptionUI").activeSelf);
+        Assert.False(Play.Object("CharaStatusUI").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        p.Run("press Esc", "wait 1");
+        Assert.True(Play.Object("CharaStatusUI").activeSelf);
     }
 }
