@@ -72,7 +72,7 @@ public class StatusTests
         Assert.False(Play.Object("ExitButton").activeSelf);
         Assert.Equal("GoldCrystal", Sprite("CrystalIcon"));
         Assert.Equal("none", Sprite("SupportIcon"));
-        Assert.Equal("none", Sprite("Slot1"));
+        Assert.Equal("none", Sprite("Slot2"));
         Assert.Equal("lock", Sprite("Slot3"));
 
         p.Run("click Preset2");
