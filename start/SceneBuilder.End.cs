@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The end of a run: the clear and game-over screens, giving up from the status screen, and the result screen.
+// The end of a run: the clear and game-over screens and the result screen (the status part wires giving up).
 public static partial class SceneBuilder
 {
     static partial void BuildEnd()
@@ -26,26 +26,6 @@ public static partial class SceneBuilder
         Set(result, "charaImage", Image("ResultChara", result.transform));
         Set(result, "anime", Anime(Obj("ResultAnime", result.transform), "CharaGameOver", "CharaClear"));
         Lang(Text("Label", Button("BackButton", result.transform, result.BackTitle).transform), "拠点へ", "Back to base");
-
-        // giving up from the status screen (its exit buttons appear outside the base)
-        var status = Get<CharaStatusUI>();
-        var exit = Find(status.transform, "ExitButton");
-        if (exit == null)
-        {
-            exit = Button("ExitButton", status.transform, status.ExitButton).gameObject;
-            Lang(Text("Label", exit.transform), "あきらめる", "Give up");
-            var buttons = ((GameObject[])Get(status, "buttons") ?? new GameObject[0]).ToList();
-            buttons.Add(exit);
-            Set(status, "buttons", buttons);
-        }
-        if (Get(status, "endUI") == null)
-        {
-            var end = Obj("EndUI", status.transform, false);
-            Lang(Text("Label", end.transform), "ステージをあきらめますか？", "Give up this stage?");
-            Lang(Text("Label", Button("EndButton", end.transform, status.End).transform), "はい", "Yes");
-            Lang(Text("Label", Button("ExitBackButton", end.transform, status.ExitBack).transform), "いいえ", "No");
-            Set(status, "endUI", end);
-        }
 
         // a stage start resets the support gauge: give it its button if the support part did not
         var support = Get<SupportManager>();
@@ -74,16 +54,5 @@ public static partial class SceneBuilder
         Lang(Text(textName, go.transform), jp, eng);
         Add<ClearUI>(go);
         Add<Animator>(go).AddState("Show", 2.5f, new AnimationEvent { time = 2.5f, functionName = "AnimeEnd" });
-    }
-
-    static GameObject Find(Transform t, string name)
-    {
-        foreach (Transform child in t)
-        {
-            if (child.gameObject.name == name && child.GetComponent<Button>() != null) return child.gameObject;
-            var found = Find(child, name);
-            if (found != null) return found;
-        }
-        return null;
     }
 }

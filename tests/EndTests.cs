@@ -90,7 +90,7 @@ public class EndTests
         Assert.True(Play.Object("CharaStatusUI").activeSelf);
         p.Run("click ExitButton");
         Assert.Contains("Give up this stage?", p.Screen());
-        p.Run("click ExitBackButton");
+        p.Run("click ExitBack");
         Assert.DoesNotContain("Give up this stage?", p.Screen());
         Assert.Equal(GM.StateGame.Game, GM.Instance.NowState);
 
