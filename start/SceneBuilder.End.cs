@@ -1,6 +1,4 @@
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 // The end of a run: the clear and game-over screens and the result screen (the status part wires giving up).
 public static partial class SceneBuilder
