@@ -32,7 +32,7 @@ public static partial class SceneBuilder
         BuildPlayerAttack();
         BuildHud();
 
-        // stages: each the next one's key
+        // Story stages 0-2: each opens once the one before it is cleared; a wave of small ones, then the boss
         var slime = Enemies["Slime"];
         var shooter = Enemies["Shooter"];
         var boss = Enemies["Boss"];
@@ -332,23 +332,6 @@ public static partial class SceneBuilder
         Get<UIManager>().AttackCoolTimeTex = Image("AttackCoolTime", GameHUD);
         var warning = (GameObject)Get(Get<UIManager>(), "warningObj");
         Lang(Text("Label", warning.transform), "ボスが来る！", "WARNING: the boss is coming!");
-
-        // the equipped items: icon, level, gauge and the selection mark
-        var level = Get<LevelUPItemManager>();
-        if (((InventoryUI[])Get(level, "inventoryUIs"))?.Length == 5) return;
-        var slots = new InventoryUI[5];
-        for (int i = 0; i < 5; i++)
-        {
-            var go = Obj("Item" + (i + 1), GameHUD);
-            slots[i] = Add<InventoryUI>(go);
-            Set(slots[i], "icon", Image("Icon", go.transform));
-            Set(slots[i], "levelText", Text("ItemLevel" + (i + 1), go.transform));
-            Set(slots[i], "expGage", Image("ExpGage", go.transform));
-            Set(slots[i], "selectObj", Obj("Selected", go.transform, false));
-        }
-        Set(level, "inventoryUIs", slots);
-        Set(level, "locked", Sprite("locked"));
-        Set(level, "emptySprite", Sprite("empty"));
     }
 
     // ---- stage select ----
