@@ -1,0 +1,205 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J40 achievements, J41 encyclopedia, J42 NPCs, J43 story, J44 credits, J45 tutorial, J46 secret code, J47 minimap, J48 messages.
+public class ExtrasTests
+{
+    const string Coin = "press 1|press 2|press 1|press 2|press 3";  // slots 0 1 0 1 2
+    const string Color = "press 5|press 4|press 5|press 4|press 3"; // slots 4 3 4 3 2
+
+    /// <summary>The base, reached by Start once the opening was seen; setup records progress through the game's own methods.</summary>
+    static Play Base(Action setup = null)
+    {
+        var p = new Play();
+        p.Run("wait 4");
+        GameDataManager.Instance.SetOP();
+        setup?.Invoke();
+        p.Run("click StartButton", "wait 2");
+        return p;
+    }
+
+    static void Clear(StageEdition edition, int stage) => GameDataManager.Instance.OnStageClear(edition, stage);
+
+    static string Keys(Play p, string keys) => p.Run(keys.Split('|'));
+
+    [Fact]
+    public void AMetAchievementIsClaimedOnceForItsCoinsAndSaved()
+    {
+        using var p = Base(() => Clear(StageEdition.Story, 1));
+        p.Run("click AchievementButton", "wait 1", "click NewTab");
+        Assert.Contains("実績解除！: Achievement 11", p.Printed);
+        string screen = p.Screen();
+        Assert.Contains("InfoText: About Achievement 12", screen);
+        Assert.DoesNotContain("TypeText: Total", screen);
+        Assert.Contains("sound: SE パパッ", p.Run("click ClaimButton"));
+        Assert.Equal(100, CoinManager.Instance.GetCoinCount);
+        Assert.Contains("no button: ClaimButton", p.Run("click ClaimButton"));
+        p.Run("click HideClaimed");
+        Assert.DoesNotContain("About Achievement 11", p.Screen());
+        p.Run("click AchievementClose", "wait 1");
+        using var again = new Play(p.Dir);
+        again.Run("wait 4");
+        Assert.Equal(AchievementState.Claimed, AchievementManager.Instance.GetState("11"));
+        Assert.Equal(100, CoinManager.Instance.GetCoinCount);
+    }
+
+    [Fact]
+    public void TheEncyclopediaShowsLockedEntriesAsSilhouettes()
+    {
+        using var p = Base();
+        p.Run("click DataButton", "wait 1");
+        Assert.Contains("no button: ItemButton", p.Run("click ItemButton"));
+        p.Run("click CharaButton", "wait 1");
+        Assert.Contains("EntryName: Kou", p.Screen());
+        Assert.Contains("EntryData: Uses : 0", p.Screen());
+        var entries = Play.Object("Entries").transform.Cast<Transform>().Select(t => t.GetComponent<Button>()).ToList();
+        Assert.Equal(new[] { true, true, true, true, false, false, false }, entries.Select(b => b.interactable));
+        Assert.Equal(UnityEngine.Color.black, entries[4].GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void ItemsOpenOnceAchievement11IsClaimedAndUnboughtOnesStayHidden()
+    {
+        using var p = Base(() => Clear(StageEdition.Story, 1));
+        p.Run("click AchievementButton", "wait 1", "click ClaimButton", "click AchievementClose", "wait 1");
+        p.Run("click DataButton", "wait 1", "click ItemButton", "wait 1");
+        Assert.Contains("EntryName: Name", p.Screen());
+        Assert.Contains("EntryInfo: ・・・", p.Screen());
+    }
+
+    [Fact]
+    public void AnNpcSpeaksWhenThePlayerComesNearAndTalksOnTheButton()
+    {
+        using var p = Base(() => Clear(StageEdition.Story, 1));
+        p.Run("move 1 0 0.5", "wait 1");
+        string first = p.Screen().Split('\n').Single(l => l.StartsWith("SpeechText"));
+        p.Run("click TalkButton", "wait 1");
+        string second = p.Screen().Split('\n').Single(l => l.StartsWith("SpeechText"));
+        Assert.Equal(new[] { "SpeechText: Hi! I'm Kou.", "SpeechText: You cleared Story 1!" }, new[] { first, second }.OrderBy(s => s.Length));
+        p.Run("move -1 0 0.3", "wait 1");
+        Assert.DoesNotContain("SpeechText", p.Screen());
+        Assert.DoesNotContain("Label: Talk", p.Screen());
+    }
+
+    [Fact]
+    public void StoryTalksPlayInJapaneseAfterACodeAndCanBeReplayed()
+    {
+        using var p = Base(() =>
+        {
+            GM.Instance.systemData.langJP = true;
+            Clear(StageEdition.Story, 2);
+            Clear(StageEdition.Story, 11);
+        });
+        Keys(p, Color);
+        p.Run("wait 3");
+        Assert.Contains("Message: いろがえができるようになった！", p.Screen());
+        Assert.Contains("TalkText: Story2の会話 1", p.Screen());
+        p.Run("click NextButton", "wait 0.5");
+        Assert.Contains("TalkText: Story2の会話 2", p.Screen());
+        p.Run("click NextButton", "wait 3.5");
+        Assert.Contains("TalkText: Colorの会話 1", p.Screen());
+        p.Run("click SkipButton", "wait 2", "click StoryButton", "wait 1");
+        Assert.DoesNotContain("TalkText", p.Screen());
+        Assert.Contains("Name: Story2", p.Screen());
+        Assert.Contains("Name: ???", p.Screen());
+        p.Run("click StoryRow(Clone)/Button 3", "wait 1");
+        Assert.Contains("TalkText: Story2の会話 1", p.Screen());
+        p.Run("click SkipButton", "wait 1", "click StoryClose", "click BackTitleButton", "wait 2");
+        using var again = new Play(p.Dir);
+        again.Run("wait 4");
+        Assert.True(GameDataManager.Instance.IsRead("Color"));
+        Assert.False(GameDataManager.Instance.IsRead("Story1"));
+    }
+
+    [Fact]
+    public void AnEndingTalkRollsTheCreditsAndTheEndingCountIsSaved()
+    {
+        using var p = Base(() =>
+        {
+            Clear(StageEdition.Story, 2);
+            Clear(StageEdition.Story, 11);
+            Clear(StageEdition.Cosmos, 11);
+            GameDataManager.Instance.MarkAsRead("Story2");
+            GameDataManager.Instance.MarkAsRead("Color");
+        });
+        Keys(p, Color);
+        p.Run("wait 3");
+        Assert.Contains("TalkText: Ending talk 1", p.Screen());
+        Assert.Contains("sound: BGM wakuwaku", p.Run("click SkipButton", "wait 3"));
+        Assert.Contains("Staff: Staff", p.Screen());
+        Assert.Contains("sound: BGM キネマティック_01", p.Run("click CreditSkipButton", "wait 2"));
+        Assert.DoesNotContain("Staff", p.Screen());
+        p.Run("click EndrollButton", "wait 21");
+        Assert.DoesNotContain("Staff", p.Screen());
+        using var again = new Play(p.Dir);
+        again.Run("wait 4");
+        Assert.Equal(2, GameDataManager.Instance.GetEnding);
+    }
+
+    [Fact]
+    public void TutorialPagesOpenOneAtATime()
+    {
+        using var p = Base();
+        p.Run("click TutorialButton", "wait 1", "click Tuto2");
+        Assert.Contains("PageText: Hold to charge an attack.", p.Screen());
+        p.Run("click TutoBack", "click Tuto3");
+        Assert.DoesNotContain("charge", p.Screen());
+        Assert.Contains("PageText: Pick an item slot with keys 1 to 5.", p.Screen());
+        Assert.Equal(0, Time.timeScale);
+        p.Run("click TutoClose", "wait 1");
+        Assert.DoesNotContain("PageText", p.Screen());
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void ASecretCodePaysOnlyAfterStory2AndOnlyOnce()
+    {
+        using var p = Base();
+        Keys(p, Coin);
+        Assert.Equal(0, CoinManager.Instance.GetCoinCount);
+        Clear(StageEdition.Story, 2);
+        Keys(p, Coin);
+        Assert.Contains("Message: Secret code success! + 500 coins", p.Screen());
+        Assert.Contains("Coin: 500", p.Screen());
+        p.Run("wait 4");
+        Keys(p, Coin);
+        Assert.Equal(500, CoinManager.Instance.GetCoinCount);
+        using var again = new Play(p.Dir);
+        again.Run("wait 4");
+        Assert.True(GameDataManager.Instance.IsSecret("SecretCoin"));
+        Assert.Equal(500, CoinManager.Instance.GetCoinCount);
+    }
+
+    [Fact]
+    public void TheMinimapZoomsBetween30And60()
+    {
+        using var p = Base();
+        var cam = GameObject.FindWithTag("MiniCamera").GetComponent<Camera>();
+        p.Run("click MapPlus", "click MapPlus", "click MapMinus");
+        Assert.Equal(41, cam.orthographicSize);
+        p.Run(Enumerable.Repeat("click MapPlus", 25).ToArray());
+        Assert.Equal(60, cam.orthographicSize);
+    }
+
+    [Fact]
+    public void ASideMessageShowsForTwoSecondsAndKillsAreCounted()
+    {
+        using var p = Base();
+        Assert.False(Cursor.visible);
+        var data = SceneBuilder.Asset<SideMessageData>("side");
+        data.message = "ボーナス！";
+        data.messageEng = "Bonus!";
+        data.seName = "パッ";
+        SideMessageUI.Instance.Show(data);
+        KillManager.Instance.EnemyKill();
+        p.Run("wait 1");
+        Assert.Contains("sound: SE パッ", p.Printed);
+        Assert.Contains("SideText: Bonus!", p.Screen());
+        Assert.Contains("Kill: 1", p.Screen());
+        p.Run("wait 1.1");
+        Assert.DoesNotContain("SideText", p.Screen());
+    }
+}
