@@ -62,7 +62,7 @@ public static partial class SceneBuilder
         var toggle = Add<Toggle>(Obj("HideClaimed", panel.transform));
         toggle.onValueChanged.AddListener(list.ChangeTggle);
         Set(list, "tggleText", Text("Label", toggle.transform));
-        var title = Obj("TitleTab", panel.transform, false);
+        var title = Obj("TitleFilter", panel.transform, false);
         Set(list, "titleObj", title);
         var tabs = new List<Button>();
         void Tab(string name, Transform parent, Action filter, string jp, string eng)
@@ -77,7 +77,7 @@ public static partial class SceneBuilder
         Tab("TotalTab", panel.transform, list.TotalButton, "累計", "Total");
         Tab("NewTab", panel.transform, list.NewButton, "新要素", "New");
         Tab("ChallengeTab", panel.transform, list.ChallengeButton, "チャレンジ", "Challenge");
-        Tab("TitleButton", title.transform, list.TitleButton, "称号", "Title");
+        Tab("TitleTab", title.transform, list.TitleButton, "称号", "Title");
         Set(list, "buttons", tabs);
         Lang(Text("Label", Button("AchievementClose", panel.transform, list.AchiUIHide).transform), "閉じる", "Close");
         HudButton("AchievementButton", list.AchiUIShow, "実績", "Achievements");
@@ -142,11 +142,11 @@ public static partial class SceneBuilder
             Lang(Text("Label", b.transform), jp, eng);
             return b;
         }
-        Category("CharaButton", data.CharaButton, "なかま", "Friends");
-        Category("CuelButton", data.CuelButton, "キャラ", "Characters");
-        Category("CrystalButton", data.CrystalButton, "クリスタル", "Crystals");
-        Set(data, "itemButton", Category("ItemButton", data.ItemButton, "アイテム", "Items"));
-        Set(data, "enemyButton", new[] { Category("EnemyButton", data.EnemyButton, "てき", "Enemies"), Category("BossButton", data.BossButton, "ボス", "Bosses") });
+        Category("DataFriends", data.CharaButton, "なかま", "Friends");
+        Category("DataCharas", data.CuelButton, "キャラ", "Characters");
+        Category("DataCrystals", data.CrystalButton, "クリスタル", "Crystals");
+        Set(data, "itemButton", Category("DataItems", data.ItemButton, "アイテム", "Items"));
+        Set(data, "enemyButton", new[] { Category("DataEnemies", data.EnemyButton, "てき", "Enemies"), Category("DataBosses", data.BossButton, "ボス", "Bosses") });
         Lang(Text("Label", Button("DataClose", panel.transform, data.UIHide).transform), "閉じる", "Close");
         HudButton("DataButton", data.UIShow, "図鑑", "Data");
     }

@@ -8,7 +8,6 @@ using Xunit;
 public class ExtrasTests
 {
     const string Coin = "press 1|press 2|press 1|press 2|press 3";  // slots 0 1 0 1 2
-    const string Color = "press 5|press 4|press 5|press 4|press 3"; // slots 4 3 4 3 2
 
     /// <summary>The base, reached by Start once the opening was seen; setup records progress through the game's own methods.</summary>
     static Play Base(Action setup = null)
@@ -40,6 +39,7 @@ public class ExtrasTests
         p.Run("click HideClaimed");
         Assert.DoesNotContain("About Achievement 11", p.Screen());
         p.Run("click AchievementClose", "wait 1");
+        Assert.Equal(0, Engine.ExceptionCount);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
         Assert.Equal(AchievementState.Claimed, AchievementManager.Instance.GetState("11"));
@@ -51,13 +51,14 @@ public class ExtrasTests
     {
         using var p = Base();
         p.Run("click DataButton", "wait 1");
-        Assert.Contains("no button: ItemButton", p.Run("click ItemButton"));
-        p.Run("click CharaButton", "wait 1");
+        Assert.Contains("no button: DataItems", p.Run("click DataItems"));
+        p.Run("click DataFriends", "wait 1");
         Assert.Contains("EntryName: Kou", p.Screen());
         Assert.Contains("EntryData: Uses : 0", p.Screen());
         var entries = Play.Object("Entries").transform.Cast<Transform>().Select(t => t.GetComponent<Button>()).ToList();
         Assert.Equal(new[] { true, true, true, true, false, false, false }, entries.Select(b => b.interactable));
         Assert.Equal(UnityEngine.Color.black, entries[4].GetComponent<Image>().color);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -65,9 +66,10 @@ public class ExtrasTests
     {
         using var p = Base(() => Clear(StageEdition.Story, 1));
         p.Run("click AchievementButton", "wait 1", "click ClaimButton", "click AchievementClose", "wait 1");
-        p.Run("click DataButton", "wait 1", "click ItemButton", "wait 1");
+        p.Run("click DataButton", "wait 1", "click DataItems", "wait 1");
         Assert.Contains("EntryName: Name", p.Screen());
         Assert.Contains("EntryInfo: ・・・", p.Screen());
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -82,51 +84,41 @@ public class ExtrasTests
         p.Run("move -1 0 0.3", "wait 1");
         Assert.DoesNotContain("SpeechText", p.Screen());
         Assert.DoesNotContain("Label: Talk", p.Screen());
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
-    public void StoryTalksPlayInJapaneseAfterACodeAndCanBeReplayed()
+    public void AStoryTalkPlaysInJapaneseWhenTheStatusScreenClosesAndCanBeReplayed()
     {
         using var p = Base(() =>
         {
             GM.Instance.systemData.langJP = true;
-            Clear(StageEdition.Story, 2);
-            Clear(StageEdition.Story, 11);
+            Clear(StageEdition.Story, 1);
         });
-        Keys(p, Color);
-        p.Run("wait 3");
-        Assert.Contains("Message: いろがえができるようになった！", p.Screen());
-        Assert.Contains("TalkText: Story2の会話 1", p.Screen());
+        p.Run("press Esc", "wait 1", "press Esc", "wait 3");
+        Assert.Contains("TalkText: Story1の会話 1", p.Screen());
         p.Run("click NextButton", "wait 0.5");
-        Assert.Contains("TalkText: Story2の会話 2", p.Screen());
-        p.Run("click NextButton", "wait 3.5");
-        Assert.Contains("TalkText: Colorの会話 1", p.Screen());
-        p.Run("click SkipButton", "wait 2", "click StoryButton", "wait 1");
+        Assert.Contains("TalkName: キャラ2", p.Screen());
+        Assert.Contains("TalkText: Story1の会話 2", p.Screen());
+        p.Run("click NextButton", "wait 1", "click StoryButton", "wait 1");
         Assert.DoesNotContain("TalkText", p.Screen());
-        Assert.Contains("Name: Story2", p.Screen());
+        Assert.Contains("Name: Story1", p.Screen());
         Assert.Contains("Name: ???", p.Screen());
-        p.Run("click StoryRow(Clone)/Button 3", "wait 1");
-        Assert.Contains("TalkText: Story2の会話 1", p.Screen());
+        p.Run("click StoryRow(Clone)/Button 2", "wait 1");
+        Assert.Contains("TalkText: Story1の会話 1", p.Screen());
         p.Run("click SkipButton", "wait 1", "click StoryClose", "click BackTitleButton", "wait 2");
+        Assert.Equal(0, Engine.ExceptionCount);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
-        Assert.True(GameDataManager.Instance.IsRead("Color"));
-        Assert.False(GameDataManager.Instance.IsRead("Story1"));
+        Assert.True(GameDataManager.Instance.IsRead("Story1"));
+        Assert.False(GameDataManager.Instance.IsRead("Story2"));
     }
 
     [Fact]
     public void AnEndingTalkRollsTheCreditsAndTheEndingCountIsSaved()
     {
-        using var p = Base(() =>
-        {
-            Clear(StageEdition.Story, 2);
-            Clear(StageEdition.Story, 11);
-            Clear(StageEdition.Cosmos, 11);
-            GameDataManager.Instance.MarkAsRead("Story2");
-            GameDataManager.Instance.MarkAsRead("Color");
-        });
-        Keys(p, Color);
-        p.Run("wait 3");
+        using var p = Base(() => Clear(StageEdition.Cosmos, 11));
+        p.Run("press Esc", "wait 1", "press Esc", "wait 3");
         Assert.Contains("TalkText: Ending talk 1", p.Screen());
         Assert.Contains("sound: BGM wakuwaku", p.Run("click SkipButton", "wait 3"));
         Assert.Contains("Staff: Staff", p.Screen());
@@ -134,6 +126,7 @@ public class ExtrasTests
         Assert.DoesNotContain("Staff", p.Screen());
         p.Run("click EndrollButton", "wait 21");
         Assert.DoesNotContain("Staff", p.Screen());
+        Assert.Equal(0, Engine.ExceptionCount);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
         Assert.Equal(2, GameDataManager.Instance.GetEnding);
@@ -152,6 +145,7 @@ public class ExtrasTests
         p.Run("click TutoClose", "wait 1");
         Assert.DoesNotContain("PageText", p.Screen());
         Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -167,6 +161,7 @@ public class ExtrasTests
         p.Run("wait 4");
         Keys(p, Coin);
         Assert.Equal(500, CoinManager.Instance.GetCoinCount);
+        Assert.Equal(0, Engine.ExceptionCount);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
         Assert.True(GameDataManager.Instance.IsSecret("SecretCoin"));
@@ -182,6 +177,7 @@ public class ExtrasTests
         Assert.Equal(41, cam.orthographicSize);
         p.Run(Enumerable.Repeat("click MapPlus", 25).ToArray());
         Assert.Equal(60, cam.orthographicSize);
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 
     [Fact]
@@ -201,5 +197,6 @@ public class ExtrasTests
         Assert.Contains("Kill: 1", p.Screen());
         p.Run("wait 1.1");
         Assert.DoesNotContain("SideText", p.Screen());
+        Assert.Equal(0, Engine.ExceptionCount);
     }
 }
