@@ -187,8 +187,8 @@ public static partial class SceneBuilder
             Set(npc, "interactionButton", new[] { talk.gameObject });
             Set(npc, "speechDatas", new[]
             {
-                Speech(s + "こんにちは！" + s + "だよ", "Hi! I'm " + s + ".", SpeechName.Hai),
-                Speech("ストーリー1クリアおめでとう！", "You cleared Story 1!", SpeechName.Odoroki,
+                NpcSpeech(s + "こんにちは！" + s + "だよ", "Hi! I'm " + s + ".", SpeechName.Hai),
+                NpcSpeech("ストーリー1クリアおめでとう！", "You cleared Story 1!", SpeechName.Odoroki,
                     new SpeechStatModifier { statType = SpeechStatType.TargetStageClear, stageNum = 1, requiredValue = 1 }),
             });
             go.SetActive(true);
@@ -197,7 +197,7 @@ public static partial class SceneBuilder
         Set(manager, "nPCs", npcs);
     }
 
-    static SpeechData Speech(string jp, string eng, SpeechName anime, params SpeechStatModifier[] stats)
+    static SpeechData NpcSpeech(string jp, string eng, SpeechName anime, params SpeechStatModifier[] stats)
     {
         var d = Asset<SpeechData>(eng);
         d.jpText = jp;
