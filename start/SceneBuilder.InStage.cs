@@ -17,7 +17,7 @@ public static partial class SceneBuilder
 
     static partial void BuildInStage()
     {
-        BuildMessages();
+        BuildCutIn();
         BuildBuffs();
         BuildSupportSkill();
         BuildCandy();
@@ -50,25 +50,15 @@ public static partial class SceneBuilder
         return d;
     }
 
-    // the side message (one at a time, 2 s) and the stage cut-in (image and text, 2 s)
-    static void BuildMessages()
+    // the stage cut-in: image and text for 2 s (the side message is the extras part's)
+    static void BuildCutIn()
     {
-        var side = Get<SideMessageUI>();
-        if (Get(side, "obj") == null)
-        {
-            var box = Obj("SideMessage", Canvas, false);
-            Set(side, "obj", box);
-            Set(side, "image", Image("SideMessageIcon", box.transform));
-            Set(side, "message", Text("SideMessageText", box.transform));
-        }
         var cut = Get<CutInUI>();
-        if (Get(cut, "panel") == null)
-        {
-            var panel = Obj("CutIn", Canvas, false);
-            Set(cut, "panel", panel);
-            Set(cut, "image", Image("CutInImage", panel.transform));
-            Set(cut, "text", Text("CutInText", panel.transform));
-        }
+        if (Get(cut, "panel") != null) return;
+        var panel = Obj("CutIn", Canvas, false);
+        Set(cut, "panel", panel);
+        Set(cut, "image", Image("CutInImage", panel.transform));
+        Set(cut, "text", Text("CutInText", panel.transform));
     }
 
     // J31: one BuffEffect per EffectID, and the HUD list of icons with the seconds left

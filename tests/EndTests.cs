@@ -49,7 +49,7 @@ public class EndTests
             p.Run("wait 4", "click StartButton", "wait 2", "click StageSelectButton");
             string screen = p.Screen();
             Assert.Contains("Name: Forest", screen);
-            Assert.Single(screen.Split('\n'), l => l == "Name: ???");
+            Assert.Equal(SceneBuilder.Stages.Count - 2, screen.Split('\n').Count(l => l == "Name: ???"));
             Assert.True(CoinManager.Instance.GetCoinCount > 0);
             Assert.Equal(0, Engine.ExceptionCount);
         }

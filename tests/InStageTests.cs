@@ -12,19 +12,17 @@ public class InStageTests
     /// <summary>At the base with every stage up to this one cleared (on Hard too, with Hard mode open), the stage picked.</summary>
     static Play Open(string stage, bool hard = false, Action before = null)
     {
-        var p = AtBase(() =>
+        var p = Play.InBase();
+        int n = SceneBuilder.Stages.FindIndex(s => s.name == stage);
+        for (int i = 0; i <= n; i++)
         {
-            int n = SceneBuilder.Stages.FindIndex(s => s.name == stage);
-            for (int i = 0; i <= n; i++)
-            {
-                GameDataManager.Instance.SetGameMode(hard ? GameMode.Hard : GameMode.Normal);
-                GameDataManager.Instance.OnStageClear(StageEdition.Story, i);
-            }
-            GameDataManager.Instance.SetGameMode(GameMode.Normal);
-            if (hard) GameDataManager.Instance.OnStageClear(StageEdition.Cosmos, 11);
-            before?.Invoke();
-        });
-        p.Run("click StageSelectButton", $"click StageRow(Clone)/Button {SceneBuilder.Stages.FindIndex(s => s.name == stage) + 1}");
+            GameDataManager.Instance.SetGameMode(hard ? GameMode.Hard : GameMode.Normal);
+            GameDataManager.Instance.OnStageClear(StageEdition.Story, i);
+        }
+        GameDataManager.Instance.SetGameMode(GameMode.Normal);
+        if (hard) GameDataManager.Instance.OnStageClear(StageEdition.Cosmos, 11);
+        before?.Invoke();
+        p.Run("click StageSelectButton", $"click StageRow(Clone)/Button {n + 1}");
         if (hard) p.Run("click HardToggle");
         p.Run("click GameStartButton");
         return p;
@@ -58,7 +56,7 @@ public class InStageTests
         p.Run("click SupportSkill");
         Assert.Equal(1, Time.timeScale); // not charged yet
         Charge(14);
-        Assert.Contains("SideMessageText: Your support is ready!", p.Screen());
+        Assert.Contains("SideText: Your support is ready!", p.Screen());
 
         string printed = p.Run("click SupportSkill", "click SupportSkip");
         Assert.Contains("sound: SE ビーム砲チャージ", printed);
@@ -122,14 +120,14 @@ public class InStageTests
         Assert.Contains("CandyBlueCount: 1", p.Screen());
         string printed = p.Run("click CandyBlue");
         Assert.Contains("sound: SE ステータス治療1", printed);
-        Assert.Contains("SideMessageText: Blue candy: faster steps and shots!", p.Screen());
+        Assert.Contains("SideText: Blue candy: faster steps and shots!", p.Screen());
         Assert.True(Has(EffectID.CandyBlue));
         Assert.False(Active("CandyBlue")); // none left
         Assert.Contains("BuffTime: 15", p.Screen());
 
         p.Run("click CandyBanana");
         Assert.Equal(300, CrystalHP);
-        Assert.Contains("SideMessageText: Banana: the crystal heals 200!", p.Screen());
+        Assert.Contains("SideText: Banana: the crystal heals 200!", p.Screen());
 
         CandyManager.Instance.AddCandy(CandyType.Blue); // as a chest drops it
         p.Run("click CandyBlue");
@@ -242,7 +240,7 @@ public class InStageTests
         Until(p, () => Engine.AllGameObjects.Any(g => g.name == "Shot(Clone)" && g.activeInHierarchy && g.transform.position.x < PlayerX - 0.5f), 3);
         Until(p, () => Engine.AllGameObjects.Any(g => g.name == "Slime(Clone)" && g.activeInHierarchy && g.transform.position.x > 2), 10);
 
-        Until(p, () => p.Screen().Contains("SideMessageText: The wind turned!"), 20);
+        Until(p, () => p.Screen().Contains("SideText: The wind turned!"), 20);
         Assert.True(Active("WindLeft"));
         Assert.False(Active("WindRight"));
         Until(p, () => p.Screen().Contains("CutInText: Incoming bullets!") && Active("EnemyShot(Clone)"), 10);

@@ -33,7 +33,7 @@ public class StageTests
         p.Run("click StageSelectButton");
         string screen = p.Screen();
         Assert.Contains("Name: Grassland", screen);
-        Assert.Equal(2, screen.Split('\n').Count(l => l == "Name: ???"));
+        Assert.Equal(SceneBuilder.Stages.Count - 1, screen.Split('\n').Count(l => l == "Name: ???"));
         Assert.Equal(0, Time.timeScale);
         Assert.Contains("no button", p.Run("click StageRow(Clone)/Button 2")); // locked stages can't be picked
 
