@@ -26,7 +26,6 @@ public static partial class SceneBuilder
         BuildVolcano();
         BuildSky();
         BuildRuins();
-        Set(Get<PoolManager>(), "poolSettings", EffectPools);
         Set(Get<EnemyPoolManager>(), "poolSettings", EnemyPools);
         Set(Get<EnemyAttackPool>(), "poolSettings", EnemyAttackPools);
     }
@@ -292,6 +291,7 @@ public static partial class SceneBuilder
 
         var timer = Add<StageDebuffTimer>(Obj("DebuffTimer", stage.transform));
         Set(timer, "effectIDs", new[] { EffectID.StageDark, EffectID.StageIce });
+        Set(timer, "changeTime", 8f);
 
         var showHide = Add<StageHardShowHide>(Obj("HardShowHide", stage.transform));
         Set(showHide, "normalObj", new[] { Obj("LavaBridge", stage.transform) });

@@ -187,7 +187,7 @@ public class InStageTests
     }
 
     [Fact]
-    public void OnHardTheStartCurseLandsWithItsCutInUnlessAnItemBlocksIt()
+    public void OnHardTheStartCurseLandsWithItsCutInUnlessAnItemBlocksItAndTheTimerCastsMore()
     {
         using (var p = Open("Volcano", hard: true))
         {
@@ -202,6 +202,8 @@ public class InStageTests
             p.Run("wait 2.1");
             Assert.Equal(98, CrystalHP); // burning: 1 a second
             Assert.True(PlayerX < -3); // and the burning player can't stop
+            Until(p, () => Has(EffectID.StageDark), 15); // the debuff timer casts the next curse
+            Assert.Contains("CutInText: Darkness falls!", p.Screen());
             Assert.Equal(0, Engine.ExceptionCount);
         }
         using (var p = Open("Volcano", hard: true, () => LevelUPItemManager.Instance.SetItem(0, SceneBuilder.Items["angel"])))
