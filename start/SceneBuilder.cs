@@ -176,8 +176,8 @@ public static partial class SceneBuilder
     /// <summary>
     /// What a part left unset gets what the scene's objects would hold: a serialized list, array, string or [Serializable]
     /// class is never null in Unity; a missing UI or effect reference becomes a child object named after the field
-    /// (GameObjects inactive, as panels and markers start hidden); a missing reference to one of the game's singletons
-    /// points at the scene's one instance; missing art is a blank placeholder named after the field.
+    /// (GameObjects inactive, as panels and markers start hidden); a missing reference to one of the game's types points at
+    /// the scene's one instance of it (prefabs aside); missing art is a blank placeholder named after the field.
     /// </summary>
     static void Fill(MonoBehaviour c)
     {
@@ -207,7 +207,7 @@ public static partial class SceneBuilder
             if (type == typeof(Collider)) type = typeof(BoxCollider);
             if (type == typeof(Renderer)) type = typeof(MeshRenderer);
             if (type.Namespace != null && !type.IsAbstract) return Obj(name, owner).AddComponent(type);
-            var found = Engine.AllGameObjects.Select(g => g.GetComponent(type)).Where(x => x != null).ToList();
+            var found = Engine.AllGameObjects.Where(g => !IsUnder(g.transform, Prefabs)).Select(g => g.GetComponent(type)).Where(x => x != null).ToList();
             return found.Count == 1 ? found[0] : null;
         }
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return null;
