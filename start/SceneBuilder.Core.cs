@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -30,12 +31,12 @@ public static partial class SceneBuilder
         World = Obj("World", Root).transform;
         TitleUI = Obj("Title", Canvas).transform;
         Lang(Text("TitleLogo", TitleUI), "タイトル", "Title");
-        Lang(Text("Label", Button("StartButton", TitleUI, gm.StartButton).transform), "スタート", "Start");
+        LangButton("StartButton", TitleUI, gm.StartButton, "スタート", "Start");
         var quit = Button("QuitButton", TitleUI, gm.QuitButton);
         quit.gameObject.SetActive(false);
         Lang(Text("Label", quit.transform), "ゲーム終了", "Quit");
         BaseHUD = Obj("Base", Canvas, false).transform;
-        Lang(Text("Label", Button("BackTitleButton", BaseHUD, gm.BackTitle).transform), "タイトルへ", "Title");
+        LangButton("BackTitleButton", BaseHUD, gm.BackTitle, "タイトルへ", "Title");
         GameHUD = Obj("HUD", Canvas, false).transform;
         var op = Obj("OP", World, false);
 
@@ -165,6 +166,16 @@ public static partial class SceneBuilder
             descriptionEng = "About " + name,
             colorVariations = new List<ColorVariation> { new ColorVariation { icons = new[] { Sprite(name), Sprite(name + "2") } } },
         };
+    }
+
+    public static SpeechData NpcSpeech(string jp, string eng, SpeechName anime, params SpeechStatModifier[] stats)
+    {
+        var d = Asset<SpeechData>(eng);
+        d.jpText = jp;
+        d.engText = eng;
+        d.speechName = anime;
+        d.stats = stats.ToList();
+        return d;
     }
 
     /// <summary>A label that follows the language (LangTextUI).</summary>

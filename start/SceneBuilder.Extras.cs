@@ -20,13 +20,6 @@ public static partial class SceneBuilder
         BuildMessages();
     }
 
-    static Button HudButton(string name, UnityEngine.Events.UnityAction onClick, string jp, string eng)
-    {
-        var b = Button(name, BaseHUD, onClick);
-        Lang(Text("Label", b.transform), jp, eng);
-        return b;
-    }
-
     /// <summary>J40: the achievement list, its filter tabs and claimable rows.</summary>
     static void BuildAchievements()
     {
@@ -79,8 +72,8 @@ public static partial class SceneBuilder
         Tab("ChallengeTab", panel.transform, list.ChallengeButton, "チャレンジ", "Challenge");
         Tab("TitleTab", title.transform, list.TitleButton, "称号", "Title");
         Set(list, "buttons", tabs);
-        Lang(Text("Label", Button("AchievementClose", panel.transform, list.AchiUIHide).transform), "閉じる", "Close");
-        HudButton("AchievementButton", list.AchiUIShow, "実績", "Achievements");
+        LangButton("AchievementClose", panel.transform, list.AchiUIHide, "閉じる", "Close");
+        LangButton("AchievementButton", BaseHUD, list.AchiUIShow, "実績", "Achievements");
     }
 
     static void Unlocks(string id, AchievementStatType stat, float value, StageEdition edition = StageEdition.Story, int stage = 0)
@@ -133,7 +126,7 @@ public static partial class SceneBuilder
         Set(info, "charaImage", Image("EntryImage", infoPanel.transform));
         Set(info, "rainbowBG", Image("RainbowBG", infoPanel.transform, false));
         Set(info, "rainbowSprite", new[] { Sprite("rainbow0"), Sprite("rainbow1"), Sprite("rainbow2") });
-        Lang(Text("Label", Button("EntryBack", infoPanel.transform, info.UIHide).transform), "戻る", "Back");
+        LangButton("EntryBack", infoPanel.transform, info.UIHide, "戻る", "Back");
         Set(data, "charaInfoDataUI", info);
 
         Button Category(string name, Action onClick, string jp, string eng)
@@ -147,8 +140,8 @@ public static partial class SceneBuilder
         Category("DataCrystals", data.CrystalButton, "クリスタル", "Crystals");
         Set(data, "itemButton", Category("DataItems", data.ItemButton, "アイテム", "Items"));
         Set(data, "enemyButton", new[] { Category("DataEnemies", data.EnemyButton, "てき", "Enemies"), Category("DataBosses", data.BossButton, "ボス", "Bosses") });
-        Lang(Text("Label", Button("DataClose", panel.transform, data.UIHide).transform), "閉じる", "Close");
-        HudButton("DataButton", data.UIShow, "図鑑", "Data");
+        LangButton("DataClose", panel.transform, data.UIHide, "閉じる", "Close");
+        LangButton("DataButton", BaseHUD, data.UIShow, "図鑑", "Data");
     }
 
     /// <summary>J42: the base's NPCs: a trigger around each, a speech bubble, a talk button shown while the player is near.</summary>
@@ -197,16 +190,6 @@ public static partial class SceneBuilder
         Set(manager, "nPCs", npcs);
     }
 
-    static SpeechData NpcSpeech(string jp, string eng, SpeechName anime, params SpeechStatModifier[] stats)
-    {
-        var d = Asset<SpeechData>(eng);
-        d.jpText = jp;
-        d.engText = eng;
-        d.speechName = anime;
-        d.stats = stats.ToList();
-        return d;
-    }
-
     /// <summary>J43, J44: the story talks, their replay screen and the credits an ending talk starts.</summary>
     static void BuildStory()
     {
@@ -232,14 +215,14 @@ public static partial class SceneBuilder
         Lang(Text("Title", panel.transform), "ストーリー", "Story");
         Set(story, "insPar", Obj("Stories", panel.transform).transform);
         var row = Obj("StoryRow", Prefabs);
-        Lang(Text("Label", Button("Button", row.transform).transform), "みる", "Watch");
+        LangButton("Button", row.transform, null, "みる", "Watch");
         Text("Name", row.transform);
         Text("Info", row.transform);
         Obj("Lock", row.transform);
         Image("Icon", row.transform);
         Set(story, "buttonPrefab", row);
-        Lang(Text("Label", Button("StoryClose", panel.transform, story.UIHide).transform), "閉じる", "Close");
-        HudButton("StoryButton", story.UIShow, "ストーリー", "Story");
+        LangButton("StoryClose", panel.transform, story.UIHide, "閉じる", "Close");
+        LangButton("StoryButton", BaseHUD, story.UIShow, "ストーリー", "Story");
 
         // the credits roll on unscaled time (the game is paused meanwhile) and end by themselves
         var credits = Obj("Credits", Canvas, false);
@@ -253,7 +236,7 @@ public static partial class SceneBuilder
         Lang(Text("Staff", credits.transform), "スタッフ", "Staff");
         Set(scroller, "tMP_Text", Text("CreditData", credits.transform));
         Set(scroller, "tMP_Text2", Text("CreditData2", credits.transform));
-        Lang(Text("Label", Button("CreditSkipButton", credits.transform, scroller.Skip).transform), "スキップ", "Skip");
+        LangButton("CreditSkipButton", credits.transform, scroller.Skip, "スキップ", "Skip");
         Set(talk, "creditScroller", scroller);
 
         var endroll = (GameObject)Get(Get<UIManager>(), "endrollButton");
@@ -287,9 +270,9 @@ public static partial class SceneBuilder
             Lang(Text("Label", b.transform), pages[i][0], pages[i][1]);
         }
         Set(tuto, "allInfoObj", all);
-        Lang(Text("Label", Button("TutoBack", info.transform, tuto.InfoBack).transform), "戻る", "Back");
-        Lang(Text("Label", Button("TutoClose", panel.transform, tuto.UIHide).transform), "閉じる", "Close");
-        HudButton("TutorialButton", tuto.UIShow, "あそびかた", "Tutorial");
+        LangButton("TutoBack", info.transform, tuto.InfoBack, "戻る", "Back");
+        LangButton("TutoClose", panel.transform, tuto.UIHide, "閉じる", "Close");
+        LangButton("TutorialButton", BaseHUD, tuto.UIShow, "あそびかた", "Tutorial");
     }
 
     /// <summary>J46: the codes typed with the slot keys in the base (slot 0 is key 1).</summary>

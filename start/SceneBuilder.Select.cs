@@ -17,18 +17,10 @@ public static partial class SceneBuilder
         BuildTitleSelect();
     }
 
-    /// <summary>A base button with a label in both languages.</summary>
-    static Button BaseButton(string name, UnityEngine.Events.UnityAction onClick, string jp, string eng)
-    {
-        var b = Button(name, BaseHUD, onClick);
-        Lang(Text("Label", b.transform), jp, eng);
-        return b;
-    }
-
     /// <summary>A panel's close button.</summary>
     static void CloseButton(string name, Transform panel, UnityEngine.Events.UnityAction onClick)
     {
-        Lang(Text("Label", Button(name, panel, onClick).transform), "閉じる", "Close");
+        LangButton(name, panel, onClick, "閉じる", "Close");
     }
 
     /// <summary>A list row prefab: icon, name, description, and a select button carrying the state text.</summary>
@@ -147,7 +139,7 @@ public static partial class SceneBuilder
         button.selectButton = Button("CharaSelect", prefab.transform);
         Set(ui, "unlockCharaButtonPrefab", prefab);
 
-        BaseButton("CharaSelectButton", ui.CharaStatusUIShow, "キャラ選択", "Characters");
+        LangButton("CharaSelectButton", BaseHUD, ui.CharaStatusUIShow, "キャラ選択", "Characters");
     }
 
     // J16: the colour button; the stick slime in the base comments on each change.
@@ -173,21 +165,11 @@ public static partial class SceneBuilder
         Set(chara, "stickSlime", npc);
         Set(chara, "speechData", new[]
         {
-            Speech("ColorSpeech1", "いい色だね！", "Nice colour!", SpeechName.Hai),
-            Speech("ColorSpeech2", "似合ってる？", "Does it suit you?", SpeechName.Hatena),
+            NpcSpeech("いい色だね！", "Nice colour!", SpeechName.Hai),
+            NpcSpeech("似合ってる？", "Does it suit you?", SpeechName.Hatena),
         });
 
-        BaseButton("ColorButton", chara.NextColor, "色を変える", "Colour");
-    }
-
-    static SpeechData Speech(string name, string jp, string eng, SpeechName anime)
-    {
-        var s = Asset<SpeechData>(name);
-        s.jpText = jp;
-        s.engText = eng;
-        s.speechName = anime;
-        s.stats = new List<SpeechStatModifier>();
-        return s;
+        LangButton("ColorButton", BaseHUD, chara.NextColor, "色を変える", "Colour");
     }
 
     // J17: the owned crystals.
@@ -202,7 +184,7 @@ public static partial class SceneBuilder
         Set(ui, "itemPrefab", Row<CrystalSelectButton>("CrystalRow", "Crystal", out _).gameObject);
         CloseButton("CrystalSelectClose", panel.transform, ui.UIHide);
 
-        var open = BaseButton("CrystalButton", ui.TapButton, "クリスタル", "Crystal");
+        var open = LangButton("CrystalButton", BaseHUD, ui.TapButton, "クリスタル", "Crystal");
         open.GetComponent<Image>().sprite = Crystals[CrystalType.Gold].icon;
         Set(ui, "icon", open.GetComponent<Image>());
     }
@@ -219,7 +201,7 @@ public static partial class SceneBuilder
         Set(ui, "itemPrefab", Row<SupportSelectButton>("SupportRow", "Support", out _).gameObject);
         CloseButton("SupportSelectClose", panel.transform, ui.UIHide);
 
-        var open = BaseButton("SupportButton", ui.TapButton, "サポート", "Support");
+        var open = LangButton("SupportButton", BaseHUD, ui.TapButton, "サポート", "Support");
         Set(ui, "icon", open.GetComponent<Image>());
 
         var support = Get<SupportManager>();
@@ -259,7 +241,7 @@ public static partial class SceneBuilder
         Lang(Text("Label", noneButton.ClaimButton.transform), "称号なし", "No title");
         ui.initButton = none;
 
-        var open = BaseButton("TitleButton", ui.UIShow, "称号", "Title");
+        var open = LangButton("TitleButton", BaseHUD, ui.UIShow, "称号", "Title");
         ui.icon = open.GetComponent<Image>();
 
         var manager = Get<GameTitleManager>();

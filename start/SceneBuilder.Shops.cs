@@ -44,7 +44,7 @@ public static partial class SceneBuilder
         Set(ui, "colors", new[] { Color.white, new Color(0.5f, 1f, 0.5f, 1f), Color.blue, Color.yellow });
         Set(ui, "gage", Image("Gage", row.transform));
         Set(shop, "itemPrefab", row);
-        ShopOpenButton("ItemShopButton", shop.UIShow, "アイテムショップ", "Item Shop");
+        LangButton("ItemShopButton", BaseHUD, shop.UIShow, "アイテムショップ", "Item Shop");
     }
 
     // ---- J12 main shop ----
@@ -55,7 +55,7 @@ public static partial class SceneBuilder
         Set(ui, "canvasGroup", window);
         Set(ui, "content", ShopWindow(window, "ショップ", "Shop", ui.UIHide));
         Set(ui, "itemPrefab", ShopRow<ShopItemUI>("ShopRow"));
-        ShopOpenButton("ShopButton", ui.UIShow, "ショップ", "Shop");
+        LangButton("ShopButton", BaseHUD, ui.UIShow, "ショップ", "Shop");
 
         var items = new System.Collections.Generic.List<ShopItem>();
         void Entry(string id, ShopItemType type, int price, int value, string jp, string eng, CandyType candy = CandyType.Blue)
@@ -114,7 +114,7 @@ public static partial class SceneBuilder
         Set(ui, "bgObj", Image("BG", window.transform));
         Set(ui, "bgColor", new[] { Color.white, Color.yellow });
         Set(ui, "itemPrefab", ShopRow<MaidoShopItemUI>("MaidoRow"));
-        ShopOpenButton("MaidoShopButton", ui.UIShow, "まいどねこの店", "Maido's Shop");
+        LangButton("MaidoShopButton", BaseHUD, ui.UIShow, "まいどねこの店", "Maido's Shop");
 
         var items = new System.Collections.Generic.List<MaidoShopData>();
         void Entry(string id, EffectID effect, int price, string jp, string eng)
@@ -147,7 +147,7 @@ public static partial class SceneBuilder
         Set(ui, "canvasGroup", window);
         Set(ui, "content", ShopWindow(window, "スライムショップ", "Slime Shop", ui.UIHide));
         Set(ui, "itemPrefab", ShopRow<SlimeShopItemUI>("SlimeRow"));
-        ShopOpenButton("SlimeShopButton", ui.UIShow, "スライムショップ", "Slime Shop");
+        LangButton("SlimeShopButton", BaseHUD, ui.UIShow, "スライムショップ", "Slime Shop");
 
         var items = new System.Collections.Generic.List<SlimeShopData>();
         void Entry(SlimeShopItemType type, int price, string jp, string eng)
@@ -180,7 +180,7 @@ public static partial class SceneBuilder
     {
         Lang(Text("Title", window.transform), jp, eng);
         var content = Obj("Content", window.transform).transform;
-        Lang(Text("Label", Button("CloseButton", window.transform, close).transform), "閉じる", "Close");
+        LangButton("CloseButton", window.transform, close, "閉じる", "Close");
         return content;
     }
 
@@ -202,10 +202,5 @@ public static partial class SceneBuilder
         var b = Button("BuyButton", row.transform);
         Lang(Text("Label", b.transform), "購入", "Buy");
         return b;
-    }
-
-    static void ShopOpenButton(string name, UnityEngine.Events.UnityAction open, string jp, string eng)
-    {
-        Lang(Text("Label", Button(name, BaseHUD, open).transform), jp, eng);
     }
 }

@@ -365,9 +365,9 @@ public static partial class SceneBuilder
         endless.onValueChanged.AddListener(ui.EndlessToggle);
         Set(ui, "toggles", new[] { hard, endless });
         Set(ui, "gameObjects", new[] { Obj("HardMark", check, false), Obj("EndlessMark", check, false) });
-        Lang(Text("Label", Button("GameStartButton", check, ui.GameStartButton).transform), "出発！", "Start!");
-        Lang(Text("Label", Button("StartCheckBack", check, ui.StartCheckHide).transform), "もどる", "Back");
+        LangButton("GameStartButton", check, ui.GameStartButton, "出発！", "Start!");
+        LangButton("StartCheckBack", check, ui.StartCheckHide, "もどる", "Back");
 
-        Lang(Text("Label", Button("StageSelectButton", BaseHUD, ui.UIShow).transform), "ステージ", "Stages");
+        LangButton("StageSelectButton", BaseHUD, ui.UIShow, "ステージ", "Stages");
     }
 }

@@ -47,12 +47,12 @@ public static partial class SceneBuilder
         damage.onValueChanged.AddListener(option.ChangeDamageText);
         Set(option, "damageText", damage);
 
-        Lang(Text("Label", Button("OptionCloseButton", t, option.OptionHide).transform), "閉じる", "Close");
+        LangButton("OptionCloseButton", t, option.OptionHide, "閉じる", "Close");
 
         // the buttons that open it: on the title and in the base
         foreach (var parent in new[] { TitleUI, BaseHUD })
         {
-            Lang(Text("Label", Button("OptionButton", parent, option.OptionShow).transform), "オプション", "Options");
+            LangButton("OptionButton", parent, option.OptionShow, "オプション", "Options");
         }
     }
 
@@ -83,7 +83,7 @@ public static partial class SceneBuilder
         var titleRow = Obj("TitleRow", t);
         Lang(Text("TitleLabel", titleRow.transform), "称号", "Title");
         var titleUI = (GameTitleUI)Get(status, "gameTitleUI");
-        Lang(Text("Label", Button("TitleSelectButton", titleRow.transform, titleUI.UIShow).transform), "変更", "Change");
+        LangButton("TitleSelectButton", titleRow.transform, titleUI.UIShow, "変更", "Change");
         Set(status, "titleObj", titleRow);
 
         // shown only during a stage: options and giving up
@@ -95,8 +95,8 @@ public static partial class SceneBuilder
 
         var endUI = Obj("EndUI", t, false).transform;
         Lang(Text("EndText", endUI), "ステージをあきらめますか？", "Give up this stage?");
-        Lang(Text("Label", Button("EndButton", endUI, status.End).transform), "あきらめる", "Give up");
-        Lang(Text("Label", Button("ExitBack", endUI, status.ExitBack).transform), "もどる", "Back");
+        LangButton("EndButton", endUI, status.End, "あきらめる", "Give up");
+        LangButton("ExitBack", endUI, status.ExitBack, "もどる", "Back");
         Set(status, "endUI", endUI.gameObject);
 
         Lang(Text("Label", Button("StatusCloseButton", t, () => status.CharaStatusUIHide(true)).transform), "閉じる", "Close");

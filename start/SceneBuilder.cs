@@ -167,6 +167,14 @@ public static partial class SceneBuilder
         return b;
     }
 
+    /// <summary>A button with a label in both languages.</summary>
+    public static Button LangButton(string name, Transform parent, UnityAction onClick, string jp, string eng)
+    {
+        var b = Button(name, parent, onClick);
+        Lang(Text("Label", b.transform), jp, eng);
+        return b;
+    }
+
     /// <summary>A panel: an inactive object with a CanvasGroup (the screens fade it and tell open from activeSelf).</summary>
     public static CanvasGroup Panel(string name, Transform parent = null, bool active = false)
     {
