@@ -303,7 +303,7 @@ public static partial class SceneBuilder
         var cam = Obj("MiniCamera", Get<GM>().player.transform, true, "MiniCamera");
         cam.transform.localPosition = new Vector3(0, 50, 0);
         Add<Camera>(cam).orthographicSize = 40;
-        var map = Obj("MiniMap", Canvas);
+        var map = Obj("MiniMap", GameHUD);
         Image("MiniMapImage", map.transform);
         var mini = Add<MiniCamera>(map);
         Button("MapPlus", map.transform, () => { mini.PlusButtonDown(); mini.PlusButtonUP(); }, "+");
