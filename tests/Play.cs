@@ -27,18 +27,28 @@ public sealed class Play : IDisposable
         runner = new Runner(output);
     }
 
-    /// <summary>A run whose save says the opening was seen (a first run marks it and saves), started into the base.</summary>
-    public static Play InBase()
+    /// <summary>
+    /// A run whose save says the opening was seen, started into the base: a first run marks it, earns what the test
+    /// needs through the game's own methods, and saves (in the given folder, or a fresh one).
+    /// </summary>
+    public static Play InBase(Action earned = null, string dir = null)
     {
-        var first = new Play();
+        var first = new Play(dir);
         first.Run("wait 2");
         GameDataManager.Instance.SetOP();
+        earned?.Invoke();
         SaveLoadManager.Instance.SaveAll();
         first.Dispose(keep: true);
-        var p = new Play(first.Dir, own: true);
+        var p = new Play(first.Dir, own: dir == null);
         p.Run("wait 4", "click StartButton", "wait 2");
         return p;
     }
+
+    /// <summary>What the save file holds under that key.</summary>
+    public static SaveData Saved(string key) => CI.QuickSave.QuickSaveReader.Create("SaveData", new CI.QuickSave.QuickSaveSettings
+    {
+        SecurityMode = CI.QuickSave.SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CI.QuickSave.CompressionMode.Gzip,
+    }).Read<SaveData>(key);
 
     /// <summary>Runs the typed lines and returns what was printed meanwhile.</summary>
     public string Run(params string[] lines)

@@ -17,15 +17,7 @@ public class SelectTests : IDisposable
     /// </summary>
     private Play AtBase(Action earned = null)
     {
-        using (var first = new Play(dir))
-        {
-            first.Run("wait 4");
-            GameDataManager.Instance.SetOP();
-            earned?.Invoke();
-            SaveLoadManager.Instance.SaveAll();
-        }
-        var p = new Play(dir);
-        p.Run("wait 4", "click StartButton", "wait 2");
+        var p = Play.InBase(earned, dir);
         Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
         Assert.Equal(0, Engine.ExceptionCount);
         return p;

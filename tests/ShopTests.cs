@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CI.QuickSave;
 using Xunit;
 
 // J11 item shop, J12 main shop, J13 Maido's shop, J14 slime shop, and a purchase refused for want of coins.
@@ -12,25 +11,10 @@ public class ShopTests : IDisposable
 
     private static int Coins => CoinManager.Instance.GetCoinCount;
 
-    /// <summary>What the save file holds under that key.</summary>
-    private static SaveData Saved(string key) => QuickSaveReader.Create("SaveData", new QuickSaveSettings
-    {
-        SecurityMode = SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CompressionMode.Gzip,
-    }).Read<SaveData>(key);
-
     /// <summary>A save that has seen the opening, with the coins (and progress) given, then a run that starts into the base.</summary>
     private Play AtBase(int coins, Action progress = null)
     {
-        using (var first = new Play(dir))
-        {
-            first.Run("wait 4");
-            CoinManager.Instance.AddCoinOther(coins);
-            progress?.Invoke();
-            GameDataManager.Instance.SetOP();
-            SaveLoadManager.Instance.SaveAll();
-        }
-        var p = new Play(dir);
-        p.Run("wait 4", "click StartButton", "wait 2");
+        var p = Play.InBase(() => { CoinManager.Instance.AddCoinOther(coins); progress?.Invoke(); }, dir);
         Assert.Equal(GM.StateGame.Base, GM.Instance.NowState);
         return p;
     }
@@ -81,9 +65,9 @@ public class ShopTests : IDisposable
             Assert.Contains("Name: Exp Pack 300\nInfo: About Exp Pack 300\nPrice: Owned", p.Screen());
             Assert.Equal(200, Coins);
             p.Run("click CloseButton", "wait 0.5"); // saves
-            Assert.Equal(speed + 1, Saved("CharaManager").baseData.moveSpeed);
-            Assert.Contains("exp_pack_300", Saved("StartData").startExpKeys);
-            Assert.Equal(200, Saved("Coin").coinCount);
+            Assert.Equal(speed + 1, Play.Saved("CharaManager").baseData.moveSpeed);
+            Assert.Contains("exp_pack_300", Play.Saved("StartData").startExpKeys);
+            Assert.Equal(200, Play.Saved("Coin").coinCount);
         }
         using (var p = new Play(dir))
         {
@@ -119,8 +103,8 @@ public class ShopTests : IDisposable
             Assert.Equal(10, CharaManager.Instance.slimePlusData.hpPlus);
             Assert.Equal(5f, CharaManager.Instance.slimePlusData.moveSpeed);
             p.Run("click CloseButton", "wait 0.5"); // saves
-            Assert.Equal(10, Saved("CharaManager").slimePlusData.hpPlus);
-            Assert.Equal(5f, Saved("CharaManager").slimePlusData.moveSpeed);
+            Assert.Equal(10, Play.Saved("CharaManager").slimePlusData.hpPlus);
+            Assert.Equal(5f, Play.Saved("CharaManager").slimePlusData.moveSpeed);
         }
         using (var p = new Play(dir))
         {
@@ -141,8 +125,8 @@ public class ShopTests : IDisposable
             Assert.Equal(1000, Coins);
             Assert.Equal(hits, CharaManager.Instance.baseData.hitCount);
             p.Run("click CloseButton", "wait 0.5"); // saves
-            Assert.Equal(1000, Saved("Coin").coinCount);
-            var shop = Saved("Shop");
+            Assert.Equal(1000, Play.Saved("Coin").coinCount);
+            var shop = Play.Saved("Shop");
             Assert.False(shop.shopPurchaseValues[shop.shopPurchaseKeys.IndexOf("player_hit_1")].purchased);
         }
     }

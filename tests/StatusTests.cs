@@ -1,4 +1,3 @@
-using CI.QuickSave;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,10 +7,6 @@ public class StatusTests
 {
     static string Sprite(string name) => Play.Object(name).GetComponent<Image>().sprite.name;
 
-    static SaveData Saved(string key) => QuickSaveReader.Create("SaveData", new QuickSaveSettings
-    {
-        SecurityMode = SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CompressionMode.Gzip,
-    }).Read<SaveData>(key);
 
     [Fact]
     public void OptionsChangeVolumesLanguageAndDamageTextAndSaveOnClose()
@@ -32,7 +27,7 @@ public class StatusTests
 
         p.Run("press Esc", "wait 1");
         Assert.False(Play.Object("OptionUI").activeSelf);
-        var saved = Saved("systemData").systemData;
+        var saved = Play.Saved("systemData").systemData;
         Assert.Equal(0.6f, saved.bgmVolume, 3);
         Assert.False(saved.langJP);
         Assert.False(saved.damageText);
@@ -82,7 +77,7 @@ public class StatusTests
         p.Run("press Esc", "wait 1");
         Assert.False(Play.Object("CharaStatusUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(1, Saved("Inventory").presetNum);
+        Assert.Equal(1, Play.Saved("Inventory").presetNum);
     }
 
     [Fact]
