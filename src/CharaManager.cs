@@ -64,6 +64,7 @@ public class CharaManager : SingletonMonoBehaviour<CharaManager>
         otherData = data.otherData;
         slimePlusData = data.slimePlusData;
         currentColorIndex = data.currentColorIndex;
+        ApplyColor();
     }
 
     public float GetHPRecovery()

@@ -121,6 +121,7 @@ public class CrystalSelectUI : MonoBehaviour, IUI
         // only the last crystal picked in this panel.
         icon.sprite = crystal.icon;
         SingletonMonoBehaviour<CrystalManager>.Instance.SetCrystalType(crystal.crystalType);     
+        SingletonMonoBehaviour<GM>.Instance.player.LevelUpdate();
     }
 
    

@@ -596,6 +596,7 @@ public class GM : SingletonMonoBehaviour<GM>
         {
             n.SetActive(true);
         }
+        NowState = StateGame.Title;
 
         foreach (var n in normal)
         {

@@ -21,6 +21,7 @@ public class KillManager : SingletonMonoBehaviour<KillManager>
     public void Init()
     {
         killCount = 0;
+        UIUpdate();
     }
 
     // 撃破数UIをアップデート

@@ -125,6 +125,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public void PlayerInit()
     {
+        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
         StageEndInit();
         this.transform.position = initPos;
         anime.Play("Idle", 0, 0);
@@ -136,8 +137,7 @@ public class Player : MonoBehaviour
 
     private void StageEndInit()
     {
-        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
-        //デバフ系はstageEnd初期化
+        //デバフ系はリザルトの後でStartManagerが初期化
         rb.linearVelocity = Vector3.zero;
         //ブリンク解除
         chargeNow = false;

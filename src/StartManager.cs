@@ -267,12 +267,11 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
     }
 
     /// <summary>
-    /// Clears buffs and the clear flag at once, then plays the slower sequence in a coroutine.
+    /// Clears the clear flag at once, then plays the slower sequence in a coroutine; the buffs go once the result has seen them.
     /// </summary>
     public void GameOver()
     {
-        //バフをすべて削除し、クリアフラグをfalseにする
-        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
+        //クリアフラグをfalseにする
         SingletonMonoBehaviour<GameDataManager>.Instance.SetClearFlag(false);
 
         StartCoroutine(GameOverEffect());
@@ -308,6 +307,7 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
 
         SingletonMonoBehaviour<GM>.Instance.NowState = GM.StateGame.ResultGameOver;//ゲームの状態をResultGameOverに変更
         SingletonMonoBehaviour<UIManager>.Instance.ResultShow();//リザルトの表示
+        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();//リザルトの後でバフをすべて削除
         // The stage is reset and enemies hidden while the screen is faded out, so the change is
         // never visible.
         SingletonMonoBehaviour<StageManager>.Instance.StageInit();//ステージの初期化
@@ -326,7 +326,6 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
     /// </summary>
     public void Clear()
     {
-        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
         SingletonMonoBehaviour<GameDataManager>.Instance.SetClearFlag(true);
 
         StartCoroutine(ClearEffect());
@@ -361,6 +360,7 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
 
         SingletonMonoBehaviour<GM>.Instance.NowState = GM.StateGame.Result;//ゲームの状態をResultに変更
         SingletonMonoBehaviour<UIManager>.Instance.ResultShow();//リザルトの表示
+        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();//リザルトの後でバフをすべて削除
         SingletonMonoBehaviour<StageManager>.Instance.StageInit();//ステージの初期化
         SingletonMonoBehaviour<GM>.Instance.ChangeBgm();//BGMの変更
         SingletonMonoBehaviour<EnemyManager>.Instance.AllHide();//敵をすべて非表示
@@ -448,7 +448,6 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
     /// </summary>
     public void ExitGame()
     {
-        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
         SingletonMonoBehaviour<GameDataManager>.Instance.SetClearFlag(false);
 
         StartCoroutine(ExitCoro());
@@ -474,6 +473,7 @@ public class StartManager : SingletonMonoBehaviour<StartManager>
 
         SingletonMonoBehaviour<GM>.Instance.NowState = GM.StateGame.ResultGameOver;
         SingletonMonoBehaviour<UIManager>.Instance.ResultShow();
+        SingletonMonoBehaviour<BuffManager>.Instance.ClearAllBuffs();
         SingletonMonoBehaviour<StageManager>.Instance.StageInit();
         // The reward announcers are hidden here as well, because quitting can happen before
         // GameReady turns them off.

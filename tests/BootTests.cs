@@ -45,6 +45,9 @@ public class BaseTests
         Assert.Contains("sound: SE 決定ボタンを押す2", printed);
         Assert.True(Play.Object("Title").activeSelf);
         Assert.False(Play.Object("Base").activeSelf);
+        p.Run("press Esc", "wait 1");
+        Assert.False(Play.Object("CharaStatusUI").activeSelf); // the title opens no status screen
+        Assert.Equal(1, Time.timeScale);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
         Assert.Equal(7, CoinManager.Instance.GetCoinCount);

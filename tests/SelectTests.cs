@@ -137,6 +137,8 @@ public class SelectTests : IDisposable
 
         using var next = Reload(p);
         Assert.Equal(1, CharaManager.Instance.GetCurrentColorIndex);
+        sprites = (Sprite[])SceneBuilder.Get(Play.Object("SpriteChange").GetComponent<PlayerSpriteChange>(), "sprites");
+        Assert.Equal("CuelPink", sprites[0].name); // the saved colour shows after a restart
     }
 
     [Fact]
@@ -150,7 +152,9 @@ public class SelectTests : IDisposable
         Assert.DoesNotContain("Red Crystal", screen);
 
         float before = CharaManager.Instance.GetBaseAndGame().moveSpeed;
+        float speed = (float)SceneBuilder.Get(GM.Instance.player, "moveSpeed");
         p.Run("click CrystalSelect", "wait 1");
+        Assert.True((float)SceneBuilder.Get(GM.Instance.player, "moveSpeed") > speed); // the player moves faster at once
         Assert.Equal(CrystalType.Blue, CrystalManager.Instance.GetCurrentCrystal);
         Assert.Equal("BlueCrystal", Sprite("CrystalButton"));
         Assert.Equal(before + 20, CharaManager.Instance.GetBaseAndGame().moveSpeed);

@@ -90,6 +90,15 @@ public class ShopTests : IDisposable
         Assert.Contains("Name: Cat Food\nInfo: Cat Food for the next stage\nPrice: Owned", p.Screen());
         Assert.Equal(900, Coins);
         Assert.Equal(new[] { EffectID.Nekokan }, StartManager.Instance.StartDataSaveData().ownedBuffs);
+
+        p.Run("click CloseButton", "wait 0.5"); // a Cat Food run: the result pays the walked-up coins and no score bonus
+        StageTests.StartStage0(p);
+        StageTests.Until(p, () => GM.Instance.NowState == GM.StateGame.Result);
+        p.Run("wait 1.5");
+        int got = GameDataManager.Instance.currentStage.getCoin;
+        Assert.Equal(got.ToString("N0"), Play.Object("ScoreText").GetComponent<TMPro.TMP_Text>().text.Split('\n')[1]);
+        Assert.Equal(900 + got, Coins);
+        Assert.False(BuffManager.Instance.HasEffect(EffectID.Nekokan)); // cleared once the result has seen it
     }
 
     [Fact]

@@ -111,6 +111,11 @@ public class StageTests
         // the demo flag keeps the elemental procs off even with the bomb and fire items on
         Assert.False(CharaManager.Instance.GetBombCheck(10, 0) || CharaManager.Instance.GetFireCheck(10, 0));
         Assert.DoesNotContain(Engine.AllGameObjects, g => g.name.StartsWith("Attribute") && g.name.EndsWith("(Clone)") && g.activeSelf);
+
+        Until(p, () => GM.Instance.NowState == GM.StateGame.Result, 10);
+        p.Run("wait 1.5", "click BackButton", "wait 2");
+        StartStage0(p);
+        Assert.Contains("Kill: 0", p.Screen()); // the count starts again with the next stage
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }
