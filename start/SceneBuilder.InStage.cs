@@ -10,7 +10,7 @@ using static DataEnum;
 // breakables (J33), the crystal's revive (J34, the battery item), the stage gimmicks (J35) and the Hard start debuff (J36).
 // Four stages come after the stage part's: Treasure (chests, breakables), Volcano (start debuff, magma, fire rock, debuff
 // timer, Hard-only objects, post-processing), Sky (rocks, bullets, wind, black hole) and Ruins (water, spider net,
-// spikes, platforms, neon, background tiles, UV scroll).
+// spikes, platforms, neon, background tiles, UV scroll); each ends with the boss. Then Story stages 7-11, plain.
 public static partial class SceneBuilder
 {
     public static StageDataInfo TreasureStage, VolcanoStage, SkyStage, RuinsStage;
@@ -26,6 +26,7 @@ public static partial class SceneBuilder
         BuildVolcano();
         BuildSky();
         BuildRuins();
+        BuildLastStages();
         Set(Get<EnemyPoolManager>(), "poolSettings", EnemyPools);
         Set(Get<EnemyAttackPool>(), "poolSettings", EnemyAttackPools);
     }
@@ -214,7 +215,7 @@ public static partial class SceneBuilder
         chestData.dataInfoBase = Info("Capsule", "カプセル");
         var group = Group(16, 0, chestData);
         group.capsuleHP = 20;
-        TreasureStage = AddStage("Treasure", "宝の丘", Wave(group), Slimes(2, 10, 3));
+        TreasureStage = AddStage("Treasure", "宝の丘", Wave(group), Slimes(2, 10, 3), BossWave(2));
         var stage = TreasureStage.insPrefab;
 
         Chest(Thing("Chest", stage, new Vector3(0, 0.5f, 9), new Vector3(2, 1, 1), "Chest"), 0, 20, true,
@@ -269,7 +270,8 @@ public static partial class SceneBuilder
     // J35/J36: the Hard start debuff (fire), magma, a fire rock, the debuff timer, Normal/Hard-only objects, post-processing
     static void BuildVolcano()
     {
-        VolcanoStage = AddStage("Volcano", "火山", Slimes(3, 8, 4));
+        // the boss comes after the first eruption (45 s of play): its 80 s delay runs at most twice as fast (while the field is empty)
+        VolcanoStage = AddStage("Volcano", "火山", Slimes(3, 8, 4), BossWave(80));
         var stage = VolcanoStage.insPrefab;
         Set(stage.GetComponent<WaveManager>(), "startDebuff", EffectID.StageFire);
         EnemyAttackPools.Add(new EnemyAttackPoolSetting { type = AttackAttribute.Fire, pool = NewPool("FireShots", EnemyShot("FireShot", AttackAttribute.Fire), 3) });
@@ -306,7 +308,7 @@ public static partial class SceneBuilder
     // J35: rolling rocks, bullet volleys, wind that swaps sides and pushes the enemies, and a black hole that bends shots
     static void BuildSky()
     {
-        SkyStage = AddStage("Sky", "空の島", Slimes(4, 4, 2.5f));
+        SkyStage = AddStage("Sky", "空の島", Slimes(4, 4, 2.5f), BossWave(2));
         var stage = SkyStage.insPrefab;
 
         // two kinds of rock: a small one and a big one that takes a stronger shot
@@ -366,7 +368,7 @@ public static partial class SceneBuilder
     // background tiles that follow the player and a scrolling river
     static void BuildRuins()
     {
-        RuinsStage = AddStage("Ruins", "遺跡", Slimes(10, 40, 1.2f));
+        RuinsStage = AddStage("Ruins", "遺跡", Slimes(10, 40, 1.2f), BossWave(2));
         var stage = RuinsStage.insPrefab;
 
         var water = Thing("Water", stage, new Vector3(4, 0, 3), new Vector3(3, 2, 3));
@@ -405,5 +407,14 @@ public static partial class SceneBuilder
         tiles.playerTransform = Get<GM>().player.transform;
         tiles.unitSizeZ = 40;
         tiles.backgroundObjects = Enumerable.Range(0, 3).Select(i => Point("BackgroundTile" + i, stage, 0, i * 40)).ToArray();
+    }
+
+    // Story stages 7-11 in their plainest form: small ones, then the boss; four waves, so the HUD's counter reaches 2
+    static void BuildLastStages()
+    {
+        foreach (var (name, jp) in new[] { ("Snowfield", "雪原"), ("Desert", "砂漠"), ("Seaside", "海辺"), ("Castle", "お城"), ("Throne", "王の間") })
+        {
+            AddStage(name, jp, Slimes(2, 2, 1), Wave(Group(2, 1, Enemies["Slime"], Enemies["Shooter"])), Slimes(3, 2, 1), BossWave(2));
+        }
     }
 }

@@ -35,10 +35,9 @@ public static partial class SceneBuilder
         // Story stages 0-2: each opens once the one before it is cleared; a wave of small ones, then the boss
         var slime = Enemies["Slime"];
         var shooter = Enemies["Shooter"];
-        var boss = Enemies["Boss"];
-        AddStage("Grassland", "草原", Wave(Group(4, 1.5f, slime, shooter, slime)), Wave(Group(2, 0, boss)));
-        AddStage("Forest", "森", Wave(Group(3, 1.5f, slime, slime, shooter, slime)), Wave(Group(2, 0, boss)));
-        AddStage("Cave", "洞窟", Wave(Group(3, 1f, shooter, shooter, slime, slime)), Wave(Group(2, 0, boss)));
+        AddStage("Grassland", "草原", Wave(Group(4, 1.5f, slime, shooter, slime)), BossWave(2));
+        AddStage("Forest", "森", Wave(Group(3, 1.5f, slime, slime, shooter, slime)), BossWave(2));
+        AddStage("Cave", "洞窟", Wave(Group(3, 1f, shooter, shooter, slime, slime)), BossWave(2));
         Get<EnemyManager>().enemies = Enemies.Values.ToList();
         Set(Get<OP>(), "stageObj", Stages[0].insPrefab); // the opening ends in stage 0
 
@@ -60,6 +59,9 @@ public static partial class SceneBuilder
         w.spawnGroups = groups.ToList();
         return w;
     }
+
+    /// <summary>The last wave: the boss alone, after the delay (a stage clears when its boss falls).</summary>
+    public static WaveData BossWave(float startDelay) => Wave(Group(startDelay, 0, Enemies["Boss"]));
 
     /// <summary>A group that spawns the given enemies in order at the stage's main point.</summary>
     public static WaveData.SpawnGroup Group(float startDelay, float interval, params EnemyData[] enemies)

@@ -9,12 +9,12 @@ using static StageTests;
 // J36 the Hard start debuff; on the stages Treasure, Volcano, Sky and Ruins.
 public class InStageTests
 {
-    /// <summary>At the base with every stage up to this one cleared (on Hard too, with Hard mode open), the stage picked.</summary>
+    /// <summary>At the base with every stage before this one cleared (on Hard this one too, with Hard mode open), the stage picked.</summary>
     static Play Open(string stage, bool hard = false, Action before = null)
     {
         var p = Play.InBase();
         int n = SceneBuilder.Stages.FindIndex(s => s.name == stage);
-        for (int i = 0; i <= n; i++)
+        for (int i = 0; i < n || hard && i == n; i++)
         {
             GameDataManager.Instance.SetGameMode(hard ? GameMode.Hard : GameMode.Normal);
             GameDataManager.Instance.OnStageClear(StageEdition.Story, i);
@@ -139,7 +139,7 @@ public class InStageTests
     }
 
     [Fact]
-    public void ChestsAndBreakablesTakeHitsAndDropWhatTheyHold()
+    public void ChestsAndBreakablesTakeHitsAndDropWhatTheyHoldAndTheBossClearsTheStage()
     {
         using var p = Into("Treasure", () => GameDataManager.Instance.SetSideMenu());
         Assert.Contains("ChestHP: 20", p.Screen());
@@ -158,6 +158,11 @@ public class InStageTests
         p.Run("move -1 0 2.2");
         Until(p, () => !Active("Barrel"), 5); // 25 HP takes three
         Assert.Equal(2, GameDataManager.Instance.currentStage.objCount);
+
+        p.Run("move 1 0 1.1"); // back into the boss's lane: its fall clears the stage and opens the Volcano
+        Until(p, () => GM.Instance.NowState == GM.StateGame.Result, 40);
+        p.Run("click BackButton", "wait 3", "click StageSelectButton", "click StageRow(Clone)/Button 5");
+        Assert.Contains("StageTitle: Volcano", p.Screen());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -215,7 +220,7 @@ public class InStageTests
     }
 
     [Fact]
-    public void TheVolcanoChangesTheLookBurnsInTheFireRockAndErupts()
+    public void TheVolcanoChangesTheLookBurnsInTheFireRockAndEruptsBeforeItsBossComes()
     {
         using var p = Into("Volcano");
         Assert.Equal("VolcanoProfile", Play.Object("PostVolume").GetComponent<UnityEngine.Rendering.Volume>().profile.name);
@@ -231,6 +236,7 @@ public class InStageTests
         Assert.Contains("sound: SE ゴゴゴゴ", p.Printed);
         Assert.Contains(Engine.AllGameObjects, g => (g.name == "Bom(Clone)" || g.name == "FireShot(Clone)") && g.activeInHierarchy);
         Assert.False(Has(EffectID.StageDark) || Has(EffectID.StageIce)); // the debuff timer runs only on Hard
+        Assert.DoesNotContain("sound: SE 警報が鳴る", p.Printed); // the boss comes after the eruption
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
