@@ -205,9 +205,7 @@ public static partial class SceneBuilder
         Entry(Talk("Story2", 2, ConditionType.StageClear, 2), 2);
         Entry(Talk("Color", 1, ConditionType.SecretColor), 5);
         Entry(Talk("King", 1, ConditionType.SecretKing), 6);
-        var ending = Entry(Talk("Ending", 1, ConditionType.StageClear, 11), 10);
-        ending.stageEdition = StageEdition.Cosmos;
-        ending.endRoll = true;
+        Entry(Talk("Ending", 1, ConditionType.StageClear, 11), 10).endRoll = true; // after the last Story stage
 
         var panel = Panel("StoryUI");
         var story = Add<StoryUI>(panel.gameObject);

@@ -115,10 +115,13 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void AnEndingTalkRollsTheCreditsAndTheEndingCountIsSaved()
+    public void TheLastStoryStageClearPlaysTheEndingTalkThatRollsTheCreditsAndTheEndingCountIsSaved()
     {
-        using var p = Base(() => Clear(StageEdition.Cosmos, 11));
-        p.Run("press Esc", "wait 1", "press Esc", "wait 3");
+        using var p = Base(() => Clear(StageEdition.Story, 10)); // Story 11 opens
+        p.Run("click StageSelectButton", "click StageRow(Clone)/Button 2", "click GameStartButton");
+        StageTests.Until(p, () => GM.Instance.NowState == GM.StateGame.Result);
+        Assert.Equal(1, GameDataManager.Instance.GetStageClearCount(StageEdition.Story, 11));
+        p.Run("click BackButton", "wait 5");
         Assert.Contains("TalkText: Ending talk 1", p.Screen());
         Assert.Contains("sound: BGM wakuwaku", p.Run("click SkipButton", "wait 3"));
         Assert.Contains("Staff: Staff", p.Screen());
