@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using CartoonFX;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,7 +69,10 @@ public class Runner
         }
     }
 
-    /// <summary>Every active text on screen, each with its object's name, one a line.</summary>
+    /// <summary>
+    /// What the screen shows, one a line with its object's name: every active text; each particle text while its effect
+    /// plays; each active image or sprite renderer that shows a sprite, as [sprite]; each active camera's size.
+    /// </summary>
     public static string Screen()
     {
         var sb = new System.Text.StringBuilder();
@@ -76,6 +80,22 @@ public class Runner
         {
             if (string.IsNullOrEmpty(t.text)) continue;
             sb.Append(t.gameObject.name).Append(": ").Append(t.text.Replace("\n", "\n    ")).Append('\n');
+        }
+        foreach (var p in UnityEngine.Object.FindObjectsByType<CFXR_ParticleText>(FindObjectsSortMode.None))
+        {
+            if (!string.IsNullOrEmpty(p.Text)) sb.Append(p.gameObject.name).Append(": ").Append(p.Text).Append('\n');
+        }
+        foreach (var i in UnityEngine.Object.FindObjectsByType<Image>(FindObjectsSortMode.None))
+        {
+            if (i.sprite != null && i.color.a > 0f) sb.Append(i.gameObject.name).Append(": [").Append(i.sprite.name).Append("]\n");
+        }
+        foreach (var r in UnityEngine.Object.FindObjectsByType<SpriteRenderer>(FindObjectsSortMode.None))
+        {
+            if (r.enabled && r.sprite != null && r.color.a > 0f) sb.Append(r.gameObject.name).Append(": [").Append(r.sprite.name).Append("]\n");
+        }
+        foreach (var c in UnityEngine.Object.FindObjectsByType<Camera>(FindObjectsSortMode.None))
+        {
+            sb.Append(c.gameObject.name).Append(": size ").Append(c.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
         }
         return sb.ToString();
     }

@@ -191,8 +191,19 @@ public static partial class SceneBuilder
         var rb = Add<Rigidbody>(go);
         Add<BoxCollider>(go);
         var player = Add<Player>(go);
-        Set(player, "anime", Anime(Obj("Sprite", go.transform), "Idle", "Run", "Debuff", "Charge", "Charge2", "Attack", "GameOver", "Wai"));
-        Set(player, "playerSpriteChange", Add<PlayerSpriteChange>(Obj("SpriteChange", go.transform)));
+        // the sprite: each clip shows the colour's two frames by its animation events; Idle and Run loop
+        var sprite = Obj("PlayerSprite", go.transform);
+        var anime = Add<Animator>(sprite);
+        foreach (var state in new[] { "Idle", "Run", "Debuff", "Charge", "Charge2", "Attack", "GameOver", "Wai" })
+        {
+            anime.AddState(state, state, 1f, state == "Idle" || state == "Run",
+                new AnimationEvent { time = 0f, functionName = "ChangeSprite", intParameter = 0 },
+                new AnimationEvent { time = 0.5f, functionName = "ChangeSprite", intParameter = 1 });
+        }
+        Set(player, "anime", anime);
+        var change = Add<PlayerSpriteChange>(sprite);
+        Set(change, "spriteRenderer", Add<SpriteRenderer>(sprite));
+        Set(player, "playerSpriteChange", change);
         Set(player, "attackManager", Add<AttackManager>(go));
         var buffs = Add<PlayerBuffManager>(Obj("Buffs", go.transform));
         Set(player, "playerBuffManager", buffs);

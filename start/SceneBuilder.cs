@@ -189,7 +189,7 @@ public static partial class SceneBuilder
     /// </summary>
     static void Fill(MonoBehaviour c)
     {
-        if (c.GetType().Assembly != typeof(GM).Assembly) return;
+        if (c.GetType().Assembly != typeof(GM).Assembly || c.GetType().Namespace != null) return; // the game's own scripts, not the stand-ins
         for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))

@@ -127,8 +127,7 @@ public class SelectTests : IDisposable
         Assert.Contains("sound: SE パパッ", printed);
         Assert.Contains("StickSlimeText: Nice colour!", p.Screen());
         Assert.Equal(1, CharaManager.Instance.GetCurrentColorIndex);
-        var sprites = (Sprite[])SceneBuilder.Get(Play.Object("SpriteChange").GetComponent<PlayerSpriteChange>(), "sprites");
-        Assert.Equal("CuelPink", sprites[0].name);
+        Assert.Contains("PlayerSprite: [CuelPink", p.Screen());
 
         p.Run("click ColorButton", "wait 1");
         Assert.Contains("StickSlimeText: Does it suit you?", p.Screen());

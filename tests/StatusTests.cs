@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static StageTests;
 
 // J06 options, J07 save and load, J08 the status screen and item presets.
 public class StatusTests
@@ -78,6 +79,25 @@ public class StatusTests
         Assert.False(Play.Object("CharaStatusUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, Play.Saved("Inventory").presetNum);
+    }
+
+    [Fact]
+    public void DamageNumbersShowInAStageOnlyWhileTheirOptionIsOn()
+    {
+        foreach (bool on in new[] { true, false })
+        {
+            using var p = Play.InBase();
+            if (!on) p.Run("click OptionButton", "wait 1", "click DamageTextToggle", "click OptionCloseButton", "wait 1");
+            StartStage0(p);
+            bool seen = false;
+            Until(p, () =>
+            {
+                string screen = p.Screen();
+                seen |= screen.Contains("Damage(Clone): ");
+                return seen || !screen.Contains("Kill: 0"); // an enemy hit until it fell
+            });
+            Assert.Equal(on, seen);
+        }
     }
 
     [Fact]
