@@ -37,7 +37,7 @@ public static partial class SceneBuilder
         return row;
     }
 
-    // J10: five slot buttons in the base open the item picker; the picker lists the bought items with filter tabs.
+    // J10: the HUD's five item slots are buttons in the base that open the item picker; the picker lists the bought items with filter tabs.
     static void BuildLoadout()
     {
         var panel = Panel("ActionSelectUI");
@@ -47,16 +47,6 @@ public static partial class SceneBuilder
         Lang(Text("Header", panel.transform), "アイテム選択", "Select item");
         Set(ui, "content", Obj("Content", panel.transform).transform);
         Set(ui, "initSprite", Sprite("emptySlot"));
-
-        var slotIcons = new Image[5];
-        for (int i = 0; i < 5; i++)
-        {
-            int n = i;
-            var slot = Button("InventorySlot" + (i + 1), BaseHUD, () => ui.TapInventoryButton(n));
-            slotIcons[i] = slot.GetComponent<Image>();
-            slotIcons[i].sprite = Sprite("emptySlot");
-        }
-        Set(ui, "icons", slotIcons);
 
         // the filter tabs; index 0 ("all") is the one Refresh selects
         var filters = new (string name, string jp, string eng, System.Action call)[]
@@ -93,18 +83,23 @@ public static partial class SceneBuilder
         Lang(Text("Label", clear.transform), "外す", "Remove");
         Set(ui, "itemInitPrefab", init);
 
-        // the slots of the HUD: icon, level and experience of each equipped item
+        // the slots of the HUD: icon, level and experience of each equipped item; in the base a slot's icon is the button
+        // that opens the picker for it
         var hud = Obj("Inventory", GameHUD).transform;
         var slots = new InventoryUI[5];
+        var slotIcons = new Image[5];
         for (int i = 0; i < 5; i++)
         {
+            int n = i;
             var go = Obj("Inventory" + (i + 1), hud);
             slots[i] = Add<InventoryUI>(go);
-            Set(slots[i], "icon", Image("Icon", go.transform));
+            slotIcons[i] = Button("InventorySlot" + (i + 1), go.transform, () => ui.TapInventoryButton(n)).GetComponent<Image>();
+            Set(slots[i], "icon", slotIcons[i]);
             Set(slots[i], "levelText", Text("Level", go.transform));
             Set(slots[i], "expGage", Image("ExpGage", go.transform));
             Set(slots[i], "selectObj", Obj("Selected", go.transform, false));
         }
+        Set(ui, "icons", slotIcons);
         var levelUp = Get<LevelUPItemManager>();
         Set(levelUp, "inventoryUIs", slots);
         Set(levelUp, "locked", Sprite("lockedSlot"));

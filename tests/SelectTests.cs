@@ -34,11 +34,7 @@ public class SelectTests : IDisposable
         return next;
     }
 
-    private static string Sprite(string name, string child = null)
-    {
-        var t = Play.Object(name).transform;
-        return (child == null ? t : t.Find(child)).GetComponent<Image>().sprite.name;
-    }
+    private static string Sprite(string name) => Play.Object(name).GetComponent<Image>().sprite.name;
 
     [Fact]
     public void SlotButtonsSetSwapAndClearTheLoadout()
@@ -73,7 +69,7 @@ public class SelectTests : IDisposable
         using var next = Reload(p);
         Assert.Equal("glove", LevelUPItemManager.Instance.inventorySlots[0].itemID);
         Assert.Null(LevelUPItemManager.Instance.inventorySlots[1]);
-        Assert.Equal("Power Glove0", Sprite("Inventory1", "Icon"));
+        Assert.Equal("Power Glove0", Sprite("InventorySlot1"));
     }
 
     [Fact]
@@ -82,7 +78,7 @@ public class SelectTests : IDisposable
         using var p = AtBase();
         p.Run("click InventorySlot3", "wait 1");
         Assert.False(Play.Object("ActionSelectUI").activeSelf);
-        Assert.Equal("lockedSlot", Sprite("Inventory3", "Icon"));
+        Assert.Equal("lockedSlot", Sprite("InventorySlot3"));
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
