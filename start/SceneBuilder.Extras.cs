@@ -310,14 +310,20 @@ public static partial class SceneBuilder
         Button("MapMinus", map.transform, () => { mini.MinusButtonDown(); mini.MinusButtonUP(); }, "-");
     }
 
-    /// <summary>J48: the centre message, the side popup and the hidden cursor.</summary>
+    /// <summary>J48: the centre message (its Show clip shows the text, then hides it), the side popup and the hidden cursor.</summary>
     static void BuildMessages()
     {
         var message = Get<MessageManager>();
         var box = Obj("MessageBox", Canvas);
-        Set(message, "anime", Add<Animator>(box));
-        ((Animator)Get(message, "anime")).AddState("Show", 2f);
-        Set(message, "textMeshProUGUI", Text("Message", box.transform));
+        var anime = Add<Animator>(box);
+        anime.updateMode = AnimatorUpdateMode.UnscaledTime; // it shows in the shops, which pause the game
+        anime.AddState("Idle", 1f);
+        anime.AddState("Show", 2f);
+        anime.ShowWhilePlaying("Show", "Message");
+        Set(message, "anime", anime);
+        var text = Text("Message", box.transform);
+        text.gameObject.SetActive(false);
+        Set(message, "textMeshProUGUI", text);
 
         var side = Get<SideMessageUI>();
         var obj = Obj("SideMessage", Canvas, false);

@@ -159,6 +159,7 @@ public class ExtrasTests
         Assert.Contains("Message: Secret code success! + 500 coins", p.Screen());
         Assert.Contains("Coin: 500", p.Screen());
         p.Run("wait 4");
+        Assert.DoesNotContain("Message: ", p.Screen()); // its Show clip has ended
         Keys(p, Coin);
         Assert.Equal(500, CoinManager.Instance.GetCoinCount);
         Assert.Equal(0, Engine.ExceptionCount);

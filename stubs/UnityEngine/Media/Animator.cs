@@ -5,7 +5,9 @@
 // enabled on an active object (as Unity resets an Animator on activation). As the state's time passes an event's time,
 // the event's function is called on the object's scripts. A state with no AddState entry plays forever with no events.
 // Play(name) does not restart the state already playing (as in Unity); Play(name, layer, normalizedTime) always sets it.
-// Time runs on game time, or on unscaled time with updateMode = AnimatorUpdateMode.UnscaledTime.
+// Time runs on game time, or on unscaled time with updateMode = AnimatorUpdateMode.UnscaledTime. A state's clip may also
+// show a child while it plays (ShowWhilePlaying, as a clip's IsActive curve would): the child is shown as the state starts
+// and hidden when it ends or another state plays.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -75,6 +77,7 @@ namespace UnityEngine
             public float length;
             public bool loop;
             public AnimationEvent[] events;
+            public string shows;
         }
 
         [SerializeField] private List<State> m_States = new List<State>();
@@ -109,6 +112,14 @@ namespace UnityEngine
             if (m_States.Count == 1 && current == null && enableCalled) Enter(state, 0f);
         }
 
+        /// <summary>The state's clip shows that child (a path below this object) while it plays (not a Unity API).</summary>
+        public void ShowWhilePlaying(string state, string child) => Find(state).shows = child;
+
+        private void Show(State s, bool on)
+        {
+            if (s?.shows != null) transform.Find(s.shows)?.gameObject.SetActive(on);
+        }
+
         private State Find(string state)
         {
             foreach (State s in m_States)
@@ -128,8 +139,10 @@ namespace UnityEngine
 
         private void Enter(string stateName, float normalizedTime)
         {
+            if (current != null) Show(Find(current), false);
             current = stateName;
             State s = Find(stateName);
+            Show(s, true);
             time = s != null ? normalizedTime * s.length : 0f;
             fresh = true;
             currentClip = null;
@@ -175,6 +188,7 @@ namespace UnityEngine
             bool includeStart = fresh;
             fresh = false;
             time = to;
+            if (!s.loop && from < s.length && to >= s.length) Show(s, false);
             if (s.events.Length == 0 || (dt <= 0f && !includeStart)) return;
             string playing = current;
 
