@@ -6,6 +6,7 @@ using System.Linq;
 using CartoonFX;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // Turns the typed lines into device input, clicks and frames, and prints what the screen shows.
@@ -32,9 +33,14 @@ public class Runner
                 Engine.SetAction(w[1], false);
                 break;
             case "hold":
-                Engine.SetAction(w[1], true);
-                Engine.Run(Num(w[2]));
-                Engine.SetAction(w[1], false);
+                string held = rest.Substring(0, rest.LastIndexOf(' '));
+                if (SceneBuilder.ActionNames.Contains(held, StringComparer.OrdinalIgnoreCase))
+                {
+                    Engine.SetAction(held, true);
+                    Engine.Run(Num(w[w.Length - 1]));
+                    Engine.SetAction(held, false);
+                }
+                else Click(held, Num(w[w.Length - 1]));
                 break;
             case "move":
                 Engine.SetValue("Movement", new Vector2(Num(w[1]), Num(w[2])));
@@ -47,7 +53,7 @@ public class Runner
                 Engine.SetValue("MouseWheel", Vector2.zero);
                 break;
             case "click":
-                Click(rest);
+                Click(rest, 0f);
                 break;
             case "slide":
                 Find<Slider>(rest.Substring(0, rest.LastIndexOf(' ')), 0).value = Num(w[w.Length - 1]);
@@ -100,25 +106,33 @@ public class Runner
         return sb.ToString();
     }
 
-    private void Click(string arg)
+    // A click, or with a time a hold: the pointer goes down on the control, stays for that long and comes up (the scene's
+    // pointer-down and -up wiring, then the button's click or the toggle's change).
+    private void Click(string arg, float seconds)
     {
         string name = NameOf(arg, out int n);
-        Button button = Find<Button>(name, n, quiet: true);
-        if (button != null)
+        Selectable target = (Selectable)Find<Button>(name, n, quiet: true) ?? Find<Toggle>(name, n, quiet: true);
+        if (target == null)
         {
-            button.onClick.Invoke();
+            output.WriteLine("no button: " + arg);
+            return;
         }
-        else
-        {
-            Toggle toggle = Find<Toggle>(name, n, quiet: true);
-            if (toggle == null)
-            {
-                output.WriteLine("no button: " + arg);
-                return;
-            }
-            toggle.isOn = !toggle.isOn;
-        }
+        var trigger = target.GetComponent<EventTrigger>();
+        Send(trigger, EventTriggerType.PointerDown);
+        Engine.Run(seconds);
+        Send(trigger, EventTriggerType.PointerUp);
+        if (target is Button button) button.onClick.Invoke();
+        else if (target is Toggle toggle) toggle.isOn = !toggle.isOn;
         Engine.Step();
+    }
+
+    private static void Send(EventTrigger trigger, EventTriggerType type)
+    {
+        if (trigger == null) return;
+        foreach (var entry in trigger.triggers)
+        {
+            if (entry.eventID == type) entry.callback.Invoke();
+        }
     }
 
     // "Stage 2/Button 2": the last word, when it is a number, picks the n-th (from 1) of those that share the name.

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The base's extras: achievements, the encyclopedia, the NPCs and their speech, the story talks and their replay, the
@@ -297,7 +299,7 @@ public static partial class SceneBuilder
         });
     }
 
-    /// <summary>J47: the minimap camera above the player and its zoom buttons (a click is a press and a release).</summary>
+    /// <summary>J47: the minimap camera above the player and its zoom buttons, pressed and released by the pointer.</summary>
     static void BuildMiniMap()
     {
         var cam = Obj("MiniCamera", Get<GM>().player.transform, true, "MiniCamera");
@@ -306,8 +308,20 @@ public static partial class SceneBuilder
         var map = Obj("MiniMap", GameHUD);
         Image("MiniMapImage", map.transform);
         var mini = Add<MiniCamera>(map);
-        Button("MapPlus", map.transform, () => { mini.PlusButtonDown(); mini.PlusButtonUP(); }, "+");
-        Button("MapMinus", map.transform, () => { mini.MinusButtonDown(); mini.MinusButtonUP(); }, "-");
+        Pointer(Button("MapPlus", map.transform, null, "+"), mini.PlusButtonDown, mini.PlusButtonUP);
+        Pointer(Button("MapMinus", map.transform, null, "-"), mini.MinusButtonDown, mini.MinusButtonUP);
+    }
+
+    /// <summary>What the pointer's going down and coming up on the button call (an EventTrigger), so that it can be held.</summary>
+    static void Pointer(Button button, UnityAction down, UnityAction up)
+    {
+        var trigger = Add<EventTrigger>(button.gameObject);
+        foreach (var (type, call) in new[] { (EventTriggerType.PointerDown, down), (EventTriggerType.PointerUp, up) })
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
+        }
     }
 
     /// <summary>J48: the centre message (its Show clip shows the text, then hides it), the side popup and the hidden cursor.</summary>

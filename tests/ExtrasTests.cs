@@ -170,14 +170,13 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void TheMinimapZoomsBetween30And60()
+    public void TheMinimapZoomsByClicksAndWhileHeldBetween30And60()
     {
         using var p = Base();
-        var cam = GameObject.FindWithTag("MiniCamera").GetComponent<Camera>();
         p.Run("click MapPlus", "click MapPlus", "click MapMinus");
-        Assert.Equal(41, cam.orthographicSize);
-        p.Run(Enumerable.Repeat("click MapPlus", 25).ToArray());
-        Assert.Equal(60, cam.orthographicSize);
+        Assert.Contains("MiniCamera: size 41", p.Screen());
+        p.Run("hold MapPlus 2");
+        Assert.Contains("MiniCamera: size 60", p.Screen());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
