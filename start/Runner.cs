@@ -9,7 +9,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-// Turns the typed lines into device input, clicks and frames, and prints what the screen shows.
+// Turns the typed lines into device input, clicks and frames, and prints what the screen shows. A click reaches only a
+// control that no screen, overlay or lock covers (see Covered).
 public class Runner
 {
     private readonly TextWriter output;
@@ -135,6 +136,56 @@ public class Runner
         }
     }
 
+    // The stand-in's raycast. There is no layout here, so an image covers the area of its parent only when its
+    // RectTransform is stretched over that parent (anchors (0,0) to (1,1): a screen's background, an overlay, a lock);
+    // a parent stretched in turn widens it, up to the canvas, that is the whole screen. Other images (icons, gauges, a
+    // button's own) cover nothing. A control is covered by such an active image that takes raycasts, lies in its area,
+    // and is drawn after the control: in hierarchy order, a parent before its children and earlier siblings first. The
+    // control's own children (its label, its images) are part of it and never cover it.
+    private static bool Covered(Component control)
+    {
+        foreach (var image in UnityEngine.Object.FindObjectsByType<Image>(FindObjectsSortMode.None))
+        {
+            if (!image.raycastTarget || !Stretched(image.transform)) continue;
+            Transform area = image.transform.parent;
+            while (Stretched(area)) area = area.parent;
+            if (Under(control.transform, area) && DrawnBefore(control.transform, image.transform)) return true;
+        }
+        return false;
+    }
+
+    private static bool Stretched(Transform t) =>
+        t is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f);
+
+    private static bool Under(Transform t, Transform ancestor)
+    {
+        for (; t != null; t = t.parent) if (t == ancestor) return true;
+        return false;
+    }
+
+    // a before b, b being neither a, inside a, nor one of a's parents: where their paths part, a's branch comes first
+    private static bool DrawnBefore(Transform a, Transform b)
+    {
+        List<Transform> pa = PathOf(a), pb = PathOf(b);
+        int i = 0;
+        while (i < pa.Count && i < pb.Count && pa[i] == pb[i]) i++;
+        if (i == 0 || i == pa.Count || i == pb.Count) return false;
+        return SiblingIndex(pa[i]) < SiblingIndex(pb[i]);
+    }
+
+    private static List<Transform> PathOf(Transform t)
+    {
+        var path = new List<Transform>();
+        for (; t != null; t = t.parent) path.Insert(0, t);
+        return path;
+    }
+
+    private static int SiblingIndex(Transform t)
+    {
+        for (int i = 0; i < t.parent.childCount; i++) if (t.parent.GetChild(i) == t) return i;
+        return -1;
+    }
+
     // "Stage 2/Button 2": the last word, when it is a number, picks the n-th (from 1) of those that share the name.
     private static string NameOf(string arg, out int n)
     {
@@ -166,7 +217,7 @@ public class Runner
             .Select(g => g.GetComponent<T>())
             .Where(c => c != null && c.enabled && c.IsInteractable())
             .ToList();
-        if (n < found.Count) return found[n];
+        if (n < found.Count && !Covered(found[n])) return found[n];
         if (!quiet) output.WriteLine("not found: " + path);
         return null;
     }

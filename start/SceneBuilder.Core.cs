@@ -53,7 +53,7 @@ public static partial class SceneBuilder
         Set(gm, "loadEffect", new GameObject[0]);
 
         // the screens that several parts call; each part wires its own
-        var status = Add<CharaStatusUI>(Obj("CharaStatusUI", Canvas, false));
+        var status = Add<CharaStatusUI>(Backdrop(Obj("CharaStatusUI", Canvas, false)).gameObject);
         Set(ui, "charaStatusUI", status);
         Set(status, "canvasGroup", Add<CanvasGroup>(status.gameObject));
         Set(status, "plusMinusObj", new[] { Obj("Plus", status.transform), Obj("Minus", status.transform, false) });
@@ -67,16 +67,11 @@ public static partial class SceneBuilder
             presets[i] = Button("Preset" + (i + 1), status.transform, () => status.ChangePreset(n), (i + 1).ToString());
         }
         Set(status, "preset", presets);
-        Set(status, "gameTitleUI", Add<GameTitleUI>(Obj("GameTitleUI", Canvas, false)));
+        Set(status, "gameTitleUI", Add<GameTitleUI>(Backdrop(Obj("GameTitleUI", Canvas, false)).gameObject));
         Set(ui, "resultUI", Add<ResultUI>(Obj("ResultUI", Canvas, false)));
-        Add<OptionUI>(Obj("OptionUI", Canvas, false));
-        Add<CharacterSelectUI>(Obj("CharacterSelectUI", Canvas, false));
+        Add<OptionUI>(Backdrop(Obj("OptionUI", Canvas, false)).gameObject);
+        Add<CharacterSelectUI>(Backdrop(Obj("CharacterSelectUI", Canvas, false)).gameObject);
 
-        // the fade overlay and the logo
-        var fade = Add<CanvasGroup>(Obj("Fade", Canvas));
-        Add<Image>(fade.gameObject);
-        Set(ui, "canvasGroup", fade);
-        Set(ui, "logoImage", Image("Logo", Canvas));
         Set(ui, "ver", Text("Version", TitleUI));
         Set(ui, "cameraController", Get<CameraController>());
         Set(ui, "startUI", Obj("StartUI", Canvas, false));
@@ -97,9 +92,27 @@ public static partial class SceneBuilder
         Set(opScript, "seName", new[] { "ペタッ" });
         Set(opScript, "anime", Anime(Obj("Chara", op.transform), "Idle", "Okiru"));
 
-        // talk window
+        // the talks (their window is drawn over every screen: BuildOverlays)
         var talk = Get<TalkUI>();
-        var talkWindow = Obj("Talk", Canvas, false).transform;
+        talk.talkSceneDatas = new List<TalkSceneData>();
+        Set(talk, "talkEntry", new List<TalkDataSO> { Talk("OP", 3) });
+
+        // sky and start announcers
+        var start = Get<StartManager>();
+        Set(start, "skyMaterials", new[] { new Material { name = "None" }, new Material { name = "Base" }, new Material { name = "Main" }, new Material { name = "Black" }, new Material { name = "Red" } });
+        Set(start, "baseObj", new[] { World.gameObject });
+        Set(start, "talkObj", Obj("TalkButton", BaseHUD, false));
+        Set(start, "startExpMoka", Obj("StartExpMoka", Canvas));
+        Set(start, "startMaido", Obj("StartMaido", Canvas));
+        Set(start, "cameraController", Get<CameraController>());
+        Set(start, "profiles", new UnityEngine.Rendering.VolumeProfile[0]);
+    }
+
+    /// <summary>What is drawn over every screen, made last: the talk window, then the fade overlay and the logo.</summary>
+    static void BuildOverlays()
+    {
+        var talk = Get<TalkUI>();
+        var talkWindow = Backdrop(Obj("Talk", Canvas, false)).transform;
         Set(talk, "ShowHideObj", talkWindow.gameObject);
         talk.nameText = Text("TalkName", talkWindow);
         talk.dialogueText = Text("TalkText", talkWindow);
@@ -114,18 +127,10 @@ public static partial class SceneBuilder
         Set(talk, "imegeShowBG", Image("ShowImageBG", talkWindow, false));
         Button("NextButton", talkWindow, talk.NextButton);
         Button("SkipButton", talkWindow, talk.SkipButton);
-        talk.talkSceneDatas = new List<TalkSceneData>();
-        Set(talk, "talkEntry", new List<TalkDataSO> { Talk("OP", 3) });
 
-        // sky and start announcers
-        var start = Get<StartManager>();
-        Set(start, "skyMaterials", new[] { new Material { name = "None" }, new Material { name = "Base" }, new Material { name = "Main" }, new Material { name = "Black" }, new Material { name = "Red" } });
-        Set(start, "baseObj", new[] { World.gameObject });
-        Set(start, "talkObj", Obj("TalkButton", BaseHUD, false));
-        Set(start, "startExpMoka", Obj("StartExpMoka", Canvas));
-        Set(start, "startMaido", Obj("StartMaido", Canvas));
-        Set(start, "cameraController", Get<CameraController>());
-        Set(start, "profiles", new UnityEngine.Rendering.VolumeProfile[0]);
+        var ui = Get<UIManager>();
+        Set(ui, "canvasGroup", Add<CanvasGroup>(Backdrop(Obj("Fade", Canvas)).gameObject));
+        Set(ui, "logoImage", Image("Logo", Canvas));
     }
 
     /// <summary>A talk of placeholder lines in both languages, named as the code asks for it.</summary>

@@ -220,8 +220,8 @@ public static partial class SceneBuilder
         LangButton("Button", row.transform, null, "みる", "Watch");
         Text("Name", row.transform);
         Text("Info", row.transform);
-        Obj("Lock", row.transform);
         Image("Icon", row.transform);
+        Backdrop(Obj("Lock", row.transform)); // over the row: a locked story takes no click
         Set(story, "buttonPrefab", row);
         LangButton("StoryClose", panel.transform, story.UIHide, "閉じる", "Close");
         LangButton("StoryButton", BaseHUD, story.UIShow, "ストーリー", "Story");
@@ -254,8 +254,6 @@ public static partial class SceneBuilder
         var tuto = Add<TutoUI>(panel.gameObject);
         Set(tuto, "canvasGroup", panel);
         Lang(Text("Title", panel.transform), "あそびかた", "How to play");
-        var info = Obj("TutoInfo", panel.transform, false);
-        Set(tuto, "infoObj", info);
         string[][] pages =
         {
             new[] { "いどう", "Move", "スティックで左右にうごく", "Move left and right with the stick." },
@@ -265,11 +263,17 @@ public static partial class SceneBuilder
         var all = new List<GameObject>();
         for (int i = 0; i < pages.Length; i++)
         {
-            var page = Obj("TutoPage" + (i + 1), info.transform, false);
-            Lang(Text("PageText", page.transform), pages[i][2], pages[i][3]);
-            all.Add(page);
-            var b = Button("Tuto" + (i + 1), panel.transform, () => { tuto.InfoShow(); page.SetActive(true); });
+            int n = i;
+            var b = Button("Tuto" + (i + 1), panel.transform, () => { tuto.InfoShow(); all[n].SetActive(true); });
             Lang(Text("Label", b.transform), pages[i][0], pages[i][1]);
+        }
+        var info = Backdrop(Obj("TutoInfo", panel.transform, false)).gameObject; // an open page covers the list
+        Set(tuto, "infoObj", info);
+        foreach (var page in pages)
+        {
+            var go = Obj("TutoPage" + (all.Count + 1), info.transform, false);
+            Lang(Text("PageText", go.transform), page[2], page[3]);
+            all.Add(go);
         }
         Set(tuto, "allInfoObj", all);
         LangButton("TutoBack", info.transform, tuto.InfoBack, "戻る", "Back");

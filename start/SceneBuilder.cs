@@ -37,6 +37,7 @@ public static partial class SceneBuilder
         BuildInStage();
         BuildEnd();
         BuildExtras();
+        BuildOverlays();
 
         foreach (var go in Engine.AllGameObjects.ToList())
         {
@@ -175,10 +176,22 @@ public static partial class SceneBuilder
         return b;
     }
 
-    /// <summary>A panel: an inactive object with a CanvasGroup (the screens fade it and tell open from activeSelf).</summary>
+    /// <summary>
+    /// A panel: an inactive object with a CanvasGroup (the screens fade it and tell open from activeSelf) and a background
+    /// over what lies under it.
+    /// </summary>
     public static CanvasGroup Panel(string name, Transform parent = null, bool active = false)
     {
-        return Add<CanvasGroup>(Obj(name, parent ?? Canvas, active));
+        return Add<CanvasGroup>(Backdrop(Obj(name, parent ?? Canvas, active)).gameObject);
+    }
+
+    /// <summary>An image stretched over its object's parent (a screen's background, an overlay): it takes the clicks there.</summary>
+    public static Image Backdrop(GameObject go)
+    {
+        var rect = Add<RectTransform>(go);
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = new Vector2(1f, 1f);
+        return Add<Image>(go);
     }
 
     /// <summary>

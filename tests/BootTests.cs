@@ -11,6 +11,7 @@ public class BootTests
         string printed = p.Run("wait 1");
         Assert.Contains("セーブデータが見つかりません", printed);
         Assert.DoesNotContain("StartButton", p.Screen());
+        Assert.Contains("no button: StartButton", p.Run("click StartButton")); // under the black overlay
         printed = p.Run("wait 3");
         Assert.Contains("sound: BGM キネマティック_01 0.25", printed);
         Assert.Contains("ver.1.0", p.Screen());

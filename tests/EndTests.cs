@@ -71,7 +71,7 @@ public class EndTests
         Assert.Contains("GameOverText: The crystal broke...", p.Screen());
 
         Until(p, () => GM.Instance.NowState == GM.StateGame.ResultGameOver, 4);
-        p.Run("wait 1");
+        p.Run("wait 1.5");
         Assert.False(StageAlive);
         Assert.Contains("ResultText: ", p.Screen());
         Assert.DoesNotContain("Label: Clear!", p.Screen());

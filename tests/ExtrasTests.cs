@@ -97,16 +97,18 @@ public class ExtrasTests
         });
         p.Run("press Esc", "wait 1", "press Esc", "wait 3");
         Assert.Contains("TalkText: Story1の会話 1", p.Screen());
+        Assert.Contains("no button: StageSelectButton", p.Run("click StageSelectButton")); // under the talk
         p.Run("click NextButton", "wait 0.5");
         Assert.Contains("TalkName: キャラ2", p.Screen());
         Assert.Contains("TalkText: Story1の会話 2", p.Screen());
-        p.Run("click NextButton", "wait 1", "click StoryButton", "wait 1");
+        p.Run("click NextButton", "wait 1.5", "click StoryButton", "wait 1");
         Assert.DoesNotContain("TalkText", p.Screen());
         Assert.Contains("Name: Story1", p.Screen());
         Assert.Contains("Name: ???", p.Screen());
+        Assert.Contains("no button: StoryRow(Clone)/Button 3", p.Run("click StoryRow(Clone)/Button 3")); // Story2, under its lock
         p.Run("click StoryRow(Clone)/Button 2", "wait 1");
         Assert.Contains("TalkText: Story1の会話 1", p.Screen());
-        p.Run("click SkipButton", "wait 1", "click StoryClose", "click BackTitleButton", "wait 2");
+        p.Run("click SkipButton", "wait 1", "click StoryClose", "wait 1", "click BackTitleButton", "wait 2");
         Assert.Equal(0, Engine.ExceptionCount);
         using var again = new Play(p.Dir);
         again.Run("wait 4");
@@ -138,6 +140,7 @@ public class ExtrasTests
         using var p = Base();
         p.Run("click TutorialButton", "wait 1", "click Tuto2");
         Assert.Contains("PageText: Hold to charge an attack.", p.Screen());
+        Assert.Contains("no button: Tuto3", p.Run("click Tuto3")); // the list under the page
         p.Run("click TutoBack", "click Tuto3");
         Assert.DoesNotContain("charge", p.Screen());
         Assert.Contains("PageText: Pick an item slot with keys 1 to 5.", p.Screen());

@@ -61,6 +61,7 @@ public class StatusTests
         LevelUPItemManager.Instance.preset1[0] = "glove";
         p.Run("press Esc", "wait 1");
         Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("no button: StageSelectButton", p.Run("click StageSelectButton")); // the base under the screen
         string screen = p.Screen();
         Assert.Contains("CharaName: Cuel", screen);
         Assert.Contains("CharaData: Normal\n    5\n    1", screen);

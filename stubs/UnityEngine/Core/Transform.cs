@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine's Transform and RectTransform: the object hierarchy with local position, rotation and scale,
 // and the world values derived through the parents. Moving an object under an active or inactive parent runs the
-// OnEnable/OnDisable that its change of activeInHierarchy calls for, as in Unity.
+// OnEnable/OnDisable that its change of activeInHierarchy calls for, as in Unity. There is no layout: a RectTransform
+// keeps its anchored position, and its anchors only so that the scene can stretch an element over its parent (anchors
+// (0,0) to (1,1): a screen's background, an overlay); the start's click takes such an image as covering that parent.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -150,6 +152,8 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         [SerializeField] private Vector2 m_AnchoredPosition;
+        [SerializeField] private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
 
@@ -157,6 +161,18 @@ namespace UnityEngine
         {
             get => m_AnchoredPosition;
             set => m_AnchoredPosition = value;
+        }
+
+        public Vector2 anchorMin
+        {
+            get => m_AnchorMin;
+            set => m_AnchorMin = value;
+        }
+
+        public Vector2 anchorMax
+        {
+            get => m_AnchorMax;
+            set => m_AnchorMax = value;
         }
     }
 }
