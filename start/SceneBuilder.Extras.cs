@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The base's extras: achievements, the encyclopedia, the NPCs and their speech, the story talks and their replay, the
@@ -216,8 +218,8 @@ public static partial class SceneBuilder
         LangButton("Button", row.transform, null, "みる", "Watch");
         Text("Name", row.transform);
         Text("Info", row.transform);
-        Obj("Lock", row.transform);
         Image("Icon", row.transform);
+        Backdrop(Obj("Lock", row.transform)); // over the row: a locked story takes no click
         Set(story, "buttonPrefab", row);
         LangButton("StoryClose", panel.transform, story.UIHide, "閉じる", "Close");
         LangButton("StoryButton", BaseHUD, story.UIShow, "ストーリー", "Story");
@@ -250,8 +252,6 @@ public static partial class SceneBuilder
         var tuto = Add<TutoUI>(panel.gameObject);
         Set(tuto, "canvasGroup", panel);
         Lang(Text("Title", panel.transform), "あそびかた", "How to play");
-        var info = Obj("TutoInfo", panel.transform, false);
-        Set(tuto, "infoObj", info);
         string[][] pages =
         {
             new[] { "いどう", "Move", "スティックで左右にうごく", "Move left and right with the stick." },
@@ -261,11 +261,17 @@ public static partial class SceneBuilder
         var all = new List<GameObject>();
         for (int i = 0; i < pages.Length; i++)
         {
-            var page = Obj("TutoPage" + (i + 1), info.transform, false);
-            Lang(Text("PageText", page.transform), pages[i][2], pages[i][3]);
-            all.Add(page);
-            var b = Button("Tuto" + (i + 1), panel.transform, () => { tuto.InfoShow(); page.SetActive(true); });
+            int n = i;
+            var b = Button("Tuto" + (i + 1), panel.transform, () => { tuto.InfoShow(); all[n].SetActive(true); });
             Lang(Text("Label", b.transform), pages[i][0], pages[i][1]);
+        }
+        var info = Backdrop(Obj("TutoInfo", panel.transform, false)).gameObject; // an open page covers the list
+        Set(tuto, "infoObj", info);
+        foreach (var page in pages)
+        {
+            var go = Obj("TutoPage" + (all.Count + 1), info.transform, false);
+            Lang(Text("PageText", go.transform), page[2], page[3]);
+            all.Add(go);
         }
         Set(tuto, "allInfoObj", all);
         LangButton("TutoBack", info.transform, tuto.InfoBack, "戻る", "Back");
@@ -295,7 +301,7 @@ public static partial class SceneBuilder
         });
     }
 
-    /// <summary>J47: the minimap camera above the player and its zoom buttons (a click is a press and a release).</summary>
+    /// <summary>J47: the minimap camera above the player and its zoom buttons, pressed and released by the pointer.</summary>
     static void BuildMiniMap()
     {
         var cam = Obj("MiniCamera", Get<GM>().player.transform, true, "MiniCamera");
@@ -304,18 +310,36 @@ public static partial class SceneBuilder
         var map = Obj("MiniMap", GameHUD);
         Image("MiniMapImage", map.transform);
         var mini = Add<MiniCamera>(map);
-        Button("MapPlus", map.transform, () => { mini.PlusButtonDown(); mini.PlusButtonUP(); }, "+");
-        Button("MapMinus", map.transform, () => { mini.MinusButtonDown(); mini.MinusButtonUP(); }, "-");
+        Pointer(Button("MapPlus", map.transform, null, "+"), mini.PlusButtonDown, mini.PlusButtonUP);
+        Pointer(Button("MapMinus", map.transform, null, "-"), mini.MinusButtonDown, mini.MinusButtonUP);
     }
 
-    /// <summary>J48: the centre message, the side popup and the hidden cursor.</summary>
+    /// <summary>What the pointer's going down and coming up on the button call (an EventTrigger), so that it can be held.</summary>
+    static void Pointer(Button button, UnityAction down, UnityAction up)
+    {
+        var trigger = Add<EventTrigger>(button.gameObject);
+        foreach (var (type, call) in new[] { (EventTriggerType.PointerDown, down), (EventTriggerType.PointerUp, up) })
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
+        }
+    }
+
+    /// <summary>J48: the centre message (its Show clip shows the text, then hides it), the side popup and the hidden cursor.</summary>
     static void BuildMessages()
     {
         var message = Get<MessageManager>();
         var box = Obj("MessageBox", Canvas);
-        Set(message, "anime", Add<Animator>(box));
-        ((Animator)Get(message, "anime")).AddState("Show", 2f);
-        Set(message, "textMeshProUGUI", Text("Message", box.transform));
+        var anime = Add<Animator>(box);
+        anime.updateMode = AnimatorUpdateMode.UnscaledTime; // it shows in the shops, which pause the game
+        anime.AddState("Idle", 1f);
+        anime.AddState("Show", 2f);
+        anime.ShowWhilePlaying("Show", "Message");
+        Set(message, "anime", anime);
+        var text = Text("Message", box.transform);
+        text.gameObject.SetActive(false);
+        Set(message, "textMeshProUGUI", text);
 
         var side = Get<SideMessageUI>();
         var obj = Obj("SideMessage", Canvas, false);
