@@ -132,8 +132,8 @@ public class SelectTests : IDisposable
 
         using var next = Reload(p);
         Assert.Equal(1, CharaManager.Instance.GetCurrentColorIndex);
-        sprites = (Sprite[])SceneBuilder.Get(Play.Object("SpriteChange").GetComponent<PlayerSpriteChange>(), "sprites");
-        Assert.Equal("CuelPink", sprites[0].name); // the saved colour shows after a restart
+        next.Run("click StartButton", "wait 2");
+        Assert.Contains("PlayerSprite: [CuelPink", next.Screen()); // the saved colour shows after a restart
     }
 
     [Fact]
