@@ -123,7 +123,7 @@ public class ExtrasTests
         p.Run("click StageSelectButton", "click StageRow(Clone)/Button 2", "click GameStartButton");
         StageTests.Until(p, () => GM.Instance.NowState == GM.StateGame.Result);
         Assert.Equal(1, GameDataManager.Instance.GetStageClearCount(StageEdition.Story, 11));
-        p.Run("click BackButton", "wait 5");
+        p.Run("wait 1.5", "click BackButton", "wait 5");
         Assert.Contains("TalkText: Ending talk 1", p.Screen());
         Assert.Contains("sound: BGM wakuwaku", p.Run("click SkipButton", "wait 3"));
         Assert.Contains("Staff: Staff", p.Screen());

@@ -161,7 +161,7 @@ public class InStageTests
 
         p.Run("move 1 0 1.1"); // back into the boss's lane: its fall clears the stage and opens the Volcano
         Until(p, () => GM.Instance.NowState == GM.StateGame.Result, 40);
-        p.Run("click BackButton", "wait 3", "click StageSelectButton", "click StageRow(Clone)/Button 5");
+        p.Run("wait 1.5", "click BackButton", "wait 3", "click StageSelectButton", "click StageRow(Clone)/Button 5");
         Assert.Contains("StageTitle: Volcano", p.Screen());
         Assert.Equal(0, Engine.ExceptionCount);
     }
