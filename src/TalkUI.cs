@@ -101,6 +101,7 @@ public class TalkUI : SingletonMonoBehaviour<TalkUI>
             if (achiCheck)
             {
                 achiCheck = false;
+                StartCoroutine(SystemMessage());
             }
             StartManager.Instance.BaseShow();
         }

@@ -23,7 +23,7 @@ public static partial class SceneBuilder
         Set(result, "clearObj", clear);
         Set(result, "charaImage", Image("ResultChara", result.transform));
         Set(result, "anime", Anime(Obj("ResultAnime", result.transform), "CharaGameOver", "CharaClear"));
-        LangButton("BackButton", result.transform, result.BackTitle, "拠点へ", "Back to base");
+        LangButton("BackButton", result.transform, result.BackTitle, "拠点へ", "Back to base").onClick.AddListener(Get<TalkUI>().AchiCheck);
 
         // a stage start resets the support gauge: give it its button if the support part did not
         var support = Get<SupportManager>();

@@ -47,6 +47,33 @@ public class ExtrasTests
     }
 
     [Fact]
+    public void BackFromAStageTheReminderOfUnclaimedAchievementsFollowsTheStoryTalks()
+    {
+        const string Reminder = "Message: You have unclaimed achievements!";
+        using var p = new Play();
+        p.Run("wait 4", "click StartButton", "wait 6", "click SkipButton"); // the opening, then Grassland, then Forest (achievement 11)
+        foreach (var row in new[] { null, "StageRow(Clone)/Button 2" })
+        {
+            if (row != null) p.Run("click StageSelectButton", "click " + row, "click GameStartButton");
+            StageTests.Until(p, () => GM.Instance.NowState == GM.StateGame.Result, 90);
+            p.Run("wait 1.5", "click BackButton", "wait 3.5");
+            Assert.DoesNotContain(Reminder, p.Screen()); // not before Story 1 is cleared, nor before the talks are over
+        }
+        p.Run("wait 1.5");
+        Assert.Contains("TalkText: Story1 talk 1", p.Screen());
+        p.Run("click SkipButton", "wait 2");
+        Assert.Contains(Reminder, p.Screen());
+
+        p.Run("click AchievementButton", "wait 1", "click ClaimButton", "click AchievementClose", "wait 4");
+        StageTests.StartStage0(p);
+        p.Run("press Esc", "click ExitButton", "click EndButton"); // given up at once
+        StageTests.Until(p, () => GM.Instance.NowState == GM.StateGame.ResultGameOver, 10);
+        p.Run("wait 1.5", "click BackButton", "wait 3.5");
+        Assert.DoesNotContain(Reminder, p.Screen());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void TheEncyclopediaShowsLockedEntriesAsSilhouettes()
     {
         using var p = Base();
