@@ -301,7 +301,7 @@ public static partial class SceneBuilder
         var shot = Obj("Shot", Prefabs, true, "PlayerAttack");
         var rb = Add<Rigidbody>(shot);
         rb.useGravity = false;
-        Add<SphereCollider>(shot).isTrigger = true;
+        Add<BoxCollider>(shot).isTrigger = true; // a box keeps its height as the charge widens the shot
         var p = Add<Projectile>(shot);
         Set(p, "rb", rb);
         Set(p, "spriteRenderer", Add<SpriteRenderer>(Obj("Sprite", shot.transform)));

@@ -82,6 +82,22 @@ public class InStageTests
     }
 
     [Fact]
+    public void KousSkillDoublesThePowerOfTheShotsThatLand()
+    {
+        using var p = Into("Grassland", () =>
+        {
+            SupportManager.Instance.UnlockCharacter(SupportCharacter.Kou);
+            SupportManager.Instance.SetSupportCharacter(SupportCharacter.Kou);
+        });
+        Charge(16);
+        p.Run("click SupportSkill", "wait 3");
+        Assert.True(Has(EffectID.Kou));
+        Until(p, () => Damages(p).Contains(20), 5); // a plain shot's 10, doubled
+        Assert.True(Has(EffectID.Kou));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void BuffsAndDebuffsShowTheirSecondsOnTheHudAndEnd()
     {
         using var p = Into("Ruins", () => StartManager.Instance.RegisterBuff(EffectID.CatNail));

@@ -17,6 +17,9 @@ public class StageTests
     /// <summary>The level shown in the HUD's item slot (from 1).</summary>
     internal static string Level(int slot) => Play.Object("Inventory" + slot).transform.Find("Level").GetComponent<TMPro.TMP_Text>().text;
 
+    /// <summary>The damage numbers on the screen.</summary>
+    internal static float[] Damages(Play p) => p.Screen().Split('\n').Where(l => l.StartsWith("Damage(Clone): ")).Select(l => float.Parse(l.Substring(15))).ToArray();
+
     internal static void StartStage0(Play p)
     {
         p.Run("click StageSelectButton", "click StageRow(Clone)/Button", "click GameStartButton");
@@ -85,6 +88,7 @@ public class StageTests
         Assert.Contains("sound: SE ビーム砲チャージ", printed);
         Assert.Contains("sound: SE ビーム砲2", printed); // a charged shot (x2 and more)
         Assert.Equal(1, GameDataManager.Instance.currentStage.chargeAttackCount);
+        Until(p, () => Damages(p).Any(d => d > 10), 3); // the charged shot lands with more than a plain shot's 10
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
