@@ -42,11 +42,14 @@ public class AchievementManager : SingletonMonoBehaviour<AchievementManager>
         // 状態の読み込み
         achievementMap = new Dictionary<string, AchievementState>();
         // The two lists are read pairwise; the values list must be at least as long as the keys
-        // list. Achievements missing from the save get no entry, so they read as Locked but can
-        // never unlock.
+        // list. Achievements missing from the save start as Locked.
         for (int i = 0; i < data.achievementMapKeys.Count; i++)
         {
             achievementMap[data.achievementMapKeys[i]] = data.achievementMapValues[i];
+        }
+        foreach (var id in masterDataMap.Keys)
+        {
+            if (!achievementMap.ContainsKey(id)) achievementMap.Add(id, AchievementState.Locked);
         }
 
         CheckAllAchievements();

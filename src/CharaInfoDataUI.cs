@@ -33,11 +33,12 @@ public class CharaInfoDataUI : MonoBehaviour
     [SerializeField] private Sprite[] rainbowSprite;
 
     /// <summary>
-    /// Does nothing if already active, so a repeated open never restarts the fade from zero.
+    /// Does nothing if already active with no fade running, so a repeated open never restarts the
+    /// fade from zero. An open during the fade-out stops it, so its callback no longer hides the panel.
     /// </summary>
     public void UIShow()
     {
-        if (gameObject.activeSelf == true) return;
+        if (gameObject.activeSelf == true && canvasGroup.DOKill() == 0) return;
 
         canvasGroup.alpha = 0f;
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySe("決定ボタンを押す2");
@@ -289,8 +290,10 @@ public class CharaInfoDataUI : MonoBehaviour
         infoText.text = "・・・";
         charaSprite = data.icon;
         dataText.text = "---";
+        rainbowBG.gameObject.SetActive(false);
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySe("決定ボタンを押す2");
+        ChangeAnime(0);
         charaImage.color = Color.black;
     }
     /// <summary>

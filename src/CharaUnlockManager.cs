@@ -69,9 +69,9 @@ public class CharaUnlockManager : SingletonMonoBehaviour<CharaUnlockManager>
     {
         InitializeUnlockStatus();
 
-        // Cuel is always unlocked on top of initialUnlockedChara, but unlockedCharaCount was
-        // counted before this line and does not include it.
+        // Cuel is always unlocked on top of initialUnlockedChara, so the count is taken again.
         charaUnlockStatus[CharaName.Cuel] = true;
+        unlockedCharaCount = charaUnlockStatus.Count(status => status.Value == true);
     }
 
     //キャラクターの解放状態を初期化

@@ -85,12 +85,14 @@ public class CharacterSelectUI : MonoBehaviour, IUI
         gameObject.SetActive(true);
 
         // On the first open the buttons are built, then the selection jumps to the character
-        // stored in GM rather than the first one.
+        // stored in GM rather than the first one. It is read first, as StartInit's selection of
+        // the first character overwrites it.
+        CharaName current = SingletonMonoBehaviour<GM>.Instance.charaName;
         if(!init)
         {
             StartInit();
         }
-        SelectCharacter(SingletonMonoBehaviour<CharaManager>.Instance.GetCharacterDataByName(SingletonMonoBehaviour<GM>.Instance.charaName));
+        SelectCharacter(SingletonMonoBehaviour<CharaManager>.Instance.GetCharacterDataByName(current));
         if(init)
         {
             RefreshAllButtonsUI();

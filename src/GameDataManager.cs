@@ -225,7 +225,8 @@ public class GameDataManager : SingletonMonoBehaviour<GameDataManager>
 
     /// <summary>
     /// Rebuilds the dictionary from parallel key and value lists, pairing them by index. The key
-    /// list's length drives the loop, and if a key repeats, the later entry wins.
+    /// list's length drives the loop, and if a key repeats, the later entry wins. Characters
+    /// missing from the save get a new entry.
     /// </summary>
     public void CharacterDataDictLoadFrom(SaveData data)
     {
@@ -234,6 +235,7 @@ public class GameDataManager : SingletonMonoBehaviour<GameDataManager>
         {
             characterDataDict[data.charaNameKeys[i]] = data.charaNameValues[i];
         }
+        InitializeData();
     }
 
     public void SecretSaveLoadFrom(SaveData data)

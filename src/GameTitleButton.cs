@@ -52,9 +52,7 @@ public class GameTitleButton : MonoBehaviour
         if (SingletonMonoBehaviour<GameDataManager>.Instance.nowTitle == "-1") return;
         GameTitleData temp = SingletonMonoBehaviour<GameTitleManager>.Instance.GetBaseData(SingletonMonoBehaviour<GameDataManager>.Instance.nowTitle);
         if (temp == null) return;
-        // Compared by statType rather than ID, so every title sharing a stat type is marked as
-        // selected.
-        if (temp.statType == gameTitleData.statType)
+        if (temp.titleID == gameTitleData.titleID)
         {
             selectObj.SetActive(true);
         }

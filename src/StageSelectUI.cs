@@ -261,6 +261,9 @@ public class StageSelectUI : MonoBehaviour, IUI
                 toggles[0].gameObject.SetActive(visible);
             }
 
+            // エンドレスが解放されていれば表示
+            toggles[1].gameObject.SetActive(SingletonMonoBehaviour<GameDataManager>.Instance.CheckEndless);
+
             // 表示されていたオブジェクトをオンにした際の画像を設定
             if (toggles[0].isOn)
             {

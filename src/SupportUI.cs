@@ -29,6 +29,7 @@ public class SupportUI : MonoBehaviour, IUI
     Image icon;
 
     private List<SupportSelectButton> itemUIs = new List<SupportSelectButton>();
+    private bool hiding; // true while the fade-out runs
 
     public void Open()
     {
@@ -43,9 +44,12 @@ public class SupportUI : MonoBehaviour, IUI
     public void UIShow()
     {
         // Opens only in the Base game state, and a second call while already visible is ignored so
-        // it is not registered twice with UIManager.
+        // it is not registered twice with UIManager. A call during the fade-out stops it and opens
+        // the panel again.
         if (SingletonMonoBehaviour<GM>.Instance.NowState != GM.StateGame.Base) return;
-        if (gameObject.activeSelf) return;
+        if (gameObject.activeSelf && !hiding) return;
+        canvasGroup.DOKill();
+        hiding = false;
 
         Open();
         canvasGroup.alpha = 0;
@@ -63,16 +67,18 @@ public class SupportUI : MonoBehaviour, IUI
 
     public void UIHide()
     {
-        if (!gameObject.activeSelf) return;
+        if (!gameObject.activeSelf || hiding) return;
 
         // The panel deactivates only when the fade completes, so activeSelf stays true for those
-        // 0.2 seconds and a repeated hide call is not blocked.
+        // 0.2 seconds; hiding blocks a repeated hide call meanwhile.
+        hiding = true;
         Close();
         canvasGroup.alpha = 1;
         SoundManager.Instance.PlaySe("決定ボタンを押す2");
         canvasGroup.DOFade(0, 0.2f).SetUpdate(true).OnComplete(() =>
         {
             //非表示にする
+            hiding = false;
             gameObject.SetActive(false);
         });
         charaStatusUI.PlusDataUpdate();

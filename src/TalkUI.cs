@@ -438,20 +438,21 @@ public class TalkUI : SingletonMonoBehaviour<TalkUI>
 
     private IEnumerator End()
     {
-        // A queued story fades to black for 1s. With credits, the screen stays black and nothing
-        // more is played.
+        // A queued story fades to black for 1s. With credits, nothing more is played until they
+        // close.
         if (storyFade)
         {
             UIManager.Instance.SetFade(false);
             yield return new WaitForSecondsRealtime(1f);
-            if (endRoll)
+            bool credits = endRoll;
+            if (credits)
             {
                 creditScroller.Show();
             }
             DataInit();
-            if (endRoll)
+            while (credits && creditScroller.gameObject.activeSelf)
             {
-                yield break;
+                yield return null;
             }
             UIManager.Instance.SetFade();
             PlayNextScenario();

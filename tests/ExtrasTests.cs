@@ -93,9 +93,12 @@ public class ExtrasTests
     {
         using var p = Base(() => Clear(StageEdition.Story, 1));
         p.Run("click AchievementButton", "wait 1", "click ClaimButton", "click AchievementClose", "wait 1");
-        p.Run("click DataButton", "wait 1", "click DataItems", "wait 1");
+        p.Run("click DataButton", "wait 1", "click DataFriends", "wait 1", "click EntryBack", "click DataItems", "wait 1");
         Assert.Contains("EntryName: Name", p.Screen());
         Assert.Contains("EntryInfo: ・・・", p.Screen());
+        // reopened during the fade-out, the panel stays; the locked first item's silhouette replaces the friend's sprite
+        Assert.True(Play.Object("CharaInfoDataUI").activeSelf);
+        Assert.Equal(ActionShopManager.Instance.itemList[0].dataInfoBase.icon[0], Play.Object("EntryImage").GetComponent<Image>().sprite);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -154,8 +157,10 @@ public class ExtrasTests
         Assert.Contains("TalkText: Ending talk 1", p.Screen());
         Assert.Contains("sound: BGM wakuwaku", p.Run("click SkipButton", "wait 3"));
         Assert.Contains("Staff: Staff", p.Screen());
+        Assert.False(Play.Object("TalkButton").activeSelf); // the talks wait while the credits show
         Assert.Contains("sound: BGM キネマティック_01", p.Run("click CreditSkipButton", "wait 2"));
         Assert.DoesNotContain("Staff", p.Screen());
+        Assert.True(Play.Object("TalkButton").activeSelf); // and go on, back to the base, once they close
         p.Run("click EndrollButton", "wait 21");
         Assert.DoesNotContain("Staff", p.Screen());
         Assert.Equal(0, Engine.ExceptionCount);

@@ -44,11 +44,16 @@ public sealed class Play : IDisposable
         return p;
     }
 
-    /// <summary>What the save file holds under that key.</summary>
-    public static SaveData Saved(string key) => CI.QuickSave.QuickSaveReader.Create("SaveData", new CI.QuickSave.QuickSaveSettings
+    static CI.QuickSave.QuickSaveSettings SaveSettings => new CI.QuickSave.QuickSaveSettings
     {
         SecurityMode = CI.QuickSave.SecurityMode.Aes, Password = "SAVE_PASSWORD_PLACEHOLDER", CompressionMode = CI.QuickSave.CompressionMode.Gzip,
-    }).Read<SaveData>(key);
+    };
+
+    /// <summary>What the save file holds under that key.</summary>
+    public static SaveData Saved(string key) => CI.QuickSave.QuickSaveReader.Create("SaveData", SaveSettings).Read<SaveData>(key);
+
+    /// <summary>Puts that value in the save file under the key, as an earlier version of the game may have left it.</summary>
+    public static void Resave(string key, SaveData value) => CI.QuickSave.QuickSaveWriter.Create("SaveData", SaveSettings).Write(key, value).Commit();
 
     /// <summary>Runs the typed lines and returns what was printed meanwhile.</summary>
     public string Run(params string[] lines)

@@ -28,6 +28,21 @@ public class StageTests
     }
 
     [Fact]
+    public void OnceTheGameIsClearedOnHardAClearedStageOffersEndless()
+    {
+        using var p = Play.InBase(() =>
+        {
+            GameDataManager.Instance.OnStageClear(StageEdition.Story, 0);
+            GameDataManager.Instance.SetGameMode(GameMode.Hard);
+            GameDataManager.Instance.OnStageClear(StageEdition.Cosmos, 11);
+            GameDataManager.Instance.SetGameMode(GameMode.Normal);
+        });
+        p.Run("click StageSelectButton", "click StageRow(Clone)/Button", "click EndlessToggle");
+        Assert.Equal(GameMode.Endless, GameDataManager.Instance.GetGameMode());
+        Assert.True(Play.Object("EndlessMark").activeSelf);
+    }
+
+    [Fact]
     public void StageSelectShowsTheOpenStageAndStartsIt()
     {
         using var p = Play.InBase();

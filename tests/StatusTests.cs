@@ -55,6 +55,35 @@ public class StatusTests
     }
 
     [Fact]
+    public void ASaveMadeBeforeAnAchievementAndACharacterRecordExistedStillUnlocksAndRecordsThem()
+    {
+        using var first = new Play();
+        first.Run("wait 4");
+        GameDataManager.Instance.SetOP();
+        SaveLoadManager.Instance.SaveAll();
+        var achievements = Play.Saved("AchievementMap");
+        int a = achievements.achievementMapKeys.IndexOf("11");
+        achievements.achievementMapKeys.RemoveAt(a);
+        achievements.achievementMapValues.RemoveAt(a);
+        Play.Resave("AchievementMap", achievements);
+        var records = Play.Saved("charaName");
+        int c = records.charaNameKeys.IndexOf(CharaName.Cuel);
+        records.charaNameKeys.RemoveAt(c);
+        records.charaNameValues.RemoveAt(c);
+        Play.Resave("charaName", records);
+
+        using var second = new Play(first.Dir);
+        second.Run("wait 4", "click StartButton", "wait 2");
+        GameDataManager.Instance.OnStageClear(StageEdition.Story, 1);
+        second.Run("click AchievementButton", "wait 1", "click AchievementClose", "wait 1");
+        Assert.Contains("実績解除！: Achievement 11", second.Printed);
+        StartStage0(second);
+        second.Run("press Esc", "click ExitButton", "click EndButton", "wait 1.5");
+        Assert.Equal(1, GameDataManager.Instance.GetCharacterData(CharaName.Cuel).useCount);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void EscInTheBaseShowsTheStatusStopsTimeAndPresetsLoadTheirSlots()
     {
         using var p = Play.InBase();
