@@ -69,8 +69,8 @@ public class BuffManager : SingletonMonoBehaviour<BuffManager>
             {
                 int level = LevelUPItemManager.Instance.GetItemLevel(ActionShopManager.Instance.AngelRing);
 
-                // When the AngelRing is held, debuff time is kept within 1 to 999 seconds.
-                newBuff.RemainingTime = Mathf.Clamp(newBuff.RemainingTime, 1, 999);
+                // Each AngelRing level takes a second off the debuff, down to at least 1 second.
+                newBuff.RemainingTime = Mathf.Clamp(newBuff.RemainingTime - level, 1, 999);
             }
 
             activeBuffs.Add(newBuff);

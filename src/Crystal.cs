@@ -98,12 +98,10 @@ public class Crystal : MonoBehaviour
                 {
                     int num = LevelUPItemManager.Instance.GetItemLevel(ActionShopManager.Instance.WateringCan);
 
-                    // Each watering can level cuts damage by 1%; note the second step then
-                    // multiplies again by 1% per level, so level 10 gives 3 x 0.9 x 0.1 = 0.27
-                    // before CheckDamage raises it to its minimum of 1.
+                    // Each watering can level cuts damage by 1%, so level 10 gives 3 x 0.9 = 2.7.
                     damageBase = damageBase - (damageBase * 0.01f * num);
 
-                    damageBase = Mathf.Clamp(damageBase * 0.01f * num, 0f, 100000000f);
+                    damageBase = Mathf.Clamp(damageBase, 0f, 100000000f);
                 }
 
                 CheckHP(damageBase);

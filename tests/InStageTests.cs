@@ -126,6 +126,24 @@ public class InStageTests
     }
 
     [Fact]
+    public void TheAngelRingShortensTheDebuffAndTheWateringCanSoftensThePoison()
+    {
+        using var p = Into("Ruins", () =>
+        {
+            LevelUPItemManager.Instance.SetItem(0, SceneBuilder.Items["angel"]);
+            LevelUPItemManager.Instance.SetItem(1, SceneBuilder.Items["wateringcan"]);
+        });
+        for (int i = 0; i < 30 && !Has(EffectID.De_Poison); i++) p.Run("move 1 0 0.1"); // onto the spikes
+        Assert.Contains("BuffTime: 4", p.Screen()); // the poison's 5 s, a second less at ring level 1
+        float hp = CrystalHP;
+        p.Run("move -1 0 0.5", "wait 3");
+        Assert.Equal(hp - 3 * 2.97f + 3, CrystalHP, 2); // 3 ticks of 3 less 1 % at can level 1, and the can's +1 a second
+        p.Run("wait 1");
+        Assert.False(Has(EffectID.De_Poison));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void CandyFromItsButtonGivesItsBuffOrHealsTheCrystalWithItsMessage()
     {
         using var p = Into("Ruins", () =>
