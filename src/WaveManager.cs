@@ -66,13 +66,13 @@ public class WaveManager : MonoBehaviour
             SingletonMonoBehaviour<GM>.Instance.crystal = c.transform;
         }
 
-        if (SingletonMonoBehaviour<GameDataManager>.Instance.GetGameMode() == GameMode.Normal)
+        // Normal and Endless (its first loop is even) play currentStage.
+        if (SingletonMonoBehaviour<GameDataManager>.Instance.GetGameMode() != GameMode.Hard)
         {
             setStageSata = currentStage;
         }
 
-        // Hard falls back to currentStage when no hard stage is set. Endless leaves setStageSata
-        // untouched here, so it keeps whatever was assigned before.
+        // Hard falls back to currentStage when no hard stage is set.
         if (SingletonMonoBehaviour<GameDataManager>.Instance.GetGameMode() == GameMode.Hard)
         {
             if (hardStage != null)

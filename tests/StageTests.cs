@@ -60,6 +60,19 @@ public class StageTests
     }
 
     [Fact]
+    public void AnEndlessRunPlaysTheStagesWavesAndShowsItsLoop()
+    {
+        using var p = Play.InBase(() => GameDataManager.Instance.OnStageClear(StageEdition.Story, 0));
+        p.Run("click StageSelectButton", "click StageRow(Clone)/Button");
+        GameDataManager.Instance.SetGameMode(GameMode.Endless); // what the start check's Endless toggle sets
+        p.Run("click GameStartButton");
+        Until(p, () => GM.Instance.NowState == GM.StateGame.Game);
+        Assert.Contains("LoopCount: 0", p.Screen());
+        Until(p, () => GameObject.FindGameObjectsWithTag("Enemy").Length > 0, 10);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void TheFightMovesShootsChargesAndFreezesForTheBoss()
     {
         using var p = Play.InBase();
