@@ -266,9 +266,8 @@ public class GM : SingletonMonoBehaviour<GM>
 
     public virtual bool IsLookingWithMouse()
     {
-        // activeControl is null when no control is driving Look, so this can throw before any look
-        // input.
-        return m_look.activeControl.device.name.Equals(k_mouseDeviceName);
+        // activeControl is null when no control is driving Look, which is no mouse look.
+        return m_look.activeControl != null && m_look.activeControl.device.name.Equals(k_mouseDeviceName);
     }
 
     public virtual Vector3 GetLookDirection()

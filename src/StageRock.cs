@@ -53,7 +53,7 @@ public class StageRock : SingletonMonoBehaviour<StageRock>
         //かかる負荷が多いので注意！
         for (int i = activeRollRock.Count - 1; i >= 0; i--)
         {
-            if (activeRollRock[i].gameObject != null)
+            if (activeRollRock[i] != null)
             {
                 activeRollRock[i].OnUpdate();
                 continue;
