@@ -28,21 +28,6 @@ public class StageTests
     }
 
     [Fact]
-    public void OnceTheGameIsClearedOnHardAClearedStageOffersEndless()
-    {
-        using var p = Play.InBase(() =>
-        {
-            GameDataManager.Instance.OnStageClear(StageEdition.Story, 0);
-            GameDataManager.Instance.SetGameMode(GameMode.Hard);
-            GameDataManager.Instance.OnStageClear(StageEdition.Cosmos, 11);
-            GameDataManager.Instance.SetGameMode(GameMode.Normal);
-        });
-        p.Run("click StageSelectButton", "click StageRow(Clone)/Button", "click EndlessToggle");
-        Assert.Equal(GameMode.Endless, GameDataManager.Instance.GetGameMode());
-        Assert.True(Play.Object("EndlessMark").activeSelf);
-    }
-
-    [Fact]
     public void StageSelectShowsTheOpenStageAndStartsIt()
     {
         using var p = Play.InBase();
@@ -75,11 +60,18 @@ public class StageTests
     }
 
     [Fact]
-    public void AnEndlessRunPlaysTheStagesWavesAndShowsItsLoop()
+    public void OnceTheGameIsClearedOnHardAClearedStageOffersEndlessWhichPlaysItsWavesAndShowsItsLoop()
     {
-        using var p = Play.InBase(() => GameDataManager.Instance.OnStageClear(StageEdition.Story, 0));
-        p.Run("click StageSelectButton", "click StageRow(Clone)/Button");
-        GameDataManager.Instance.SetGameMode(GameMode.Endless); // what the start check's Endless toggle sets
+        using var p = Play.InBase(() =>
+        {
+            GameDataManager.Instance.OnStageClear(StageEdition.Story, 0);
+            GameDataManager.Instance.SetGameMode(GameMode.Hard);
+            GameDataManager.Instance.OnStageClear(StageEdition.Cosmos, 11); // the last story boss on Hard opens Endless
+            GameDataManager.Instance.SetGameMode(GameMode.Normal);
+        });
+        p.Run("click StageSelectButton", "click StageRow(Clone)/Button", "click EndlessToggle");
+        Assert.Equal(GameMode.Endless, GameDataManager.Instance.GetGameMode());
+        Assert.True(Play.Object("EndlessMark").activeSelf);
         p.Run("click GameStartButton");
         Until(p, () => GM.Instance.NowState == GM.StateGame.Game);
         Assert.Contains("LoopCount: 0", p.Screen());
