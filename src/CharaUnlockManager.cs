@@ -30,15 +30,15 @@ public class CharaUnlockManager : SingletonMonoBehaviour<CharaUnlockManager>
     // セーブ
     public SaveData CharaUnlockToSaveData()
     {
-        // Saving needs the current selection, so the select UI is initialised first if it has not
-        // been.
+        // The select UI is initialised first if it has not been. The character in play is saved,
+        // not a locked one last viewed.
         characterSelectUI.StartInit();
 
         return new SaveData
         {
             charaUnlockKeys = charaUnlockStatus.Keys.ToList(),
             charaUnlockValues = charaUnlockStatus.Values.ToList(),
-            currentCharaName = characterSelectUI.GetCharaData.charaName
+            currentCharaName = SingletonMonoBehaviour<GM>.Instance.charaName
         };
     }
 

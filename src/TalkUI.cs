@@ -145,6 +145,8 @@ public class TalkUI : SingletonMonoBehaviour<TalkUI>
     // -------------------------------
     public void TalkCheck()
     {
+        // A talk that is fading in or playing is left alone; the queue is checked again later.
+        if (talkNow || storyFade) return;
         // Resets the dialogue panel, the story flags and, if noTimer is set, the time scale before
         // the queue is rebuilt.
         DataInit();

@@ -128,11 +128,14 @@ public class ExtrasTests
         p.Run("press Esc", "wait 1", "press Esc", "wait 3");
         Assert.Contains("TalkText: Story1の会話 1", p.Screen());
         Assert.Contains("no button: StageSelectButton", p.Run("click StageSelectButton")); // under the talk
+        p.Run("press Esc", "wait 1", "press Esc", "wait 1"); // the status screen over the talk leaves it playing
+        Assert.Contains("TalkText: Story1の会話 1", p.Screen());
         p.Run("click NextButton", "wait 0.5");
         Assert.Contains("TalkName: キャラ2", p.Screen());
         Assert.Contains("TalkText: Story1の会話 2", p.Screen());
         p.Run("click NextButton", "wait 1.5", "click StoryButton", "wait 1");
         Assert.DoesNotContain("TalkText", p.Screen());
+        Assert.False(TalkUI.Instance.CheckTalk);
         Assert.Contains("Name: Story1", p.Screen());
         Assert.Contains("Name: ???", p.Screen());
         Assert.Contains("no button: StoryRow(Clone)/Button 3", p.Run("click StoryRow(Clone)/Button 3")); // Story2, under its lock

@@ -97,7 +97,7 @@ public class SelectTests : IDisposable
         Assert.Equal(CharaName.Pocha, GM.Instance.charaName);
         Assert.Equal(50, CoinManager.Instance.GetCoinCount);
 
-        p.Run("click CharaSelectClose", "wait 1");
+        p.Run("click CharaSelect 6", "wait 1", "click CharaSelectClose", "wait 1"); // a locked one viewed last
         using var next = Reload(p);
         Assert.True(CharaUnlockManager.Instance.IsCharaUnlocked(CharaName.Pocha));
         Assert.Equal(CharaName.Pocha, GM.Instance.charaName);
