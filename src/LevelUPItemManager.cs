@@ -226,6 +226,7 @@ public class LevelUPItemManager : SingletonMonoBehaviour<LevelUPItemManager>
             }
         }
 
+        UpdateInventoryUISlots();
         UpdateStatsToCharaManager();
         charaStatusUI.MakeData();
     }

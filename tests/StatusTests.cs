@@ -83,6 +83,17 @@ public class StatusTests
     }
 
     [Fact]
+    public void APresetSwitchRedrawsTheHudSlots()
+    {
+        using var p = Play.InBase();
+        LevelUPItemManager.Instance.preset1[0] = "glove";
+        p.Run("press Esc", "wait 1", "click Preset2");
+        Assert.Equal("Power Glove0", Sprite("InventorySlot1"));
+        p.Run("click Preset3");
+        Assert.Equal("emptySlot", Sprite("InventorySlot1"));
+    }
+
+    [Fact]
     public void DamageNumbersShowInAStageOnlyWhileTheirOptionIsOn()
     {
         foreach (bool on in new[] { true, false })
