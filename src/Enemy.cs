@@ -293,6 +293,7 @@ public class Enemy : MonoBehaviour
         charaType = data.charaType;
 
         rare =false;
+        rareEffect.SetActive(false);
         bossRush = bRush;
 
 
@@ -328,6 +329,7 @@ public class Enemy : MonoBehaviour
         iceTimer = 0;
         thunderTimer = 0;
         fireTickTimer = 0;
+        invincibleCount = 0;
 
         fireLevel = 0;
 
@@ -780,7 +782,7 @@ public class Enemy : MonoBehaviour
         {
             flag = true;
         }
-        if (!flag)
+        if (!flag && enemyState != EnemyState.Attack)
         {
             if (waveRGBPower == RGBPowerUP.DogRun)
             {
@@ -1010,7 +1012,7 @@ public class Enemy : MonoBehaviour
         attackIntervalCount = attackInterval;
 
         //デバフ無しなら
-        if (fireTimer == 0 && iceTimer == 0 && thunderTimer == 0)
+        if (fireTimer <= 0 && iceTimer <= 0 && thunderTimer <= 0)
         {
             anime.Play("Attack");
         }
