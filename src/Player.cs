@@ -133,6 +133,7 @@ public class Player : MonoBehaviour
 
         waterSpeed = 1f;
         waterMove.Stop();
+        if (waterSound != null) StopCoroutine(waterSound);
     }
 
     private void StageEndInit()
@@ -162,8 +163,8 @@ public class Player : MonoBehaviour
 
     /// <summary>
     /// Returns true when the player must not act this frame. During the post-attack window it also
-    /// bleeds velocity by 5% per call; being called from both Update and FixedUpdate, the timer and
-    /// damping run in both loops.
+    /// bleeds velocity by 5% per call; being called from both Update and FixedUpdate, the damping
+    /// runs in both loops, while Update counts the timer down once a frame.
     /// </summary>
     private bool PlayerActionChack()
     {
@@ -176,7 +177,6 @@ public class Player : MonoBehaviour
         if (SingletonMonoBehaviour<GM>.Instance.NowState == GM.StateGame.ResultGameOver) return true;
         if (chargeAnimeTime >0f)
         {
-            chargeAnimeTime -= Time.deltaTime;
             rb.linearVelocity *= 0.95f;
             return true;
         }
@@ -202,6 +202,7 @@ public class Player : MonoBehaviour
     void Update()
     {
         if(speechAnimeWait >0f) { speechAnimeWait -= Time.deltaTime; }
+        if(chargeAnimeTime >0f) { chargeAnimeTime -= Time.deltaTime; }
         if (PlayerActionChack()) return;
         if (SingletonMonoBehaviour<GM>.Instance.NowState == GM.StateGame.Game)
         {
@@ -591,6 +592,7 @@ public class Player : MonoBehaviour
             Instantiate(waterIn, transform.position, Quaternion.identity);
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySe("ルアー着水");
             if (waterSound != null) StopCoroutine(waterSound);
+            waterSound = StartCoroutine(WaterSount());
         }
     }
 
