@@ -1145,10 +1145,10 @@ public class LevelUPItemManager : SingletonMonoBehaviour<LevelUPItemManager>
                 }
                 break;
 
-            // Clamps the same 80 cap as ApplyStat and grants a support level-up when it would have
-            // been exceeded.
+            // Clamps the same 80 cap as ApplyStat and grants a support level-up when it is already
+            // reached.
             case StatType.RequiredExp:
-                if (charaManager.otherData.requiredExp > 80f)
+                if (charaManager.otherData.requiredExp >= 80f)
                 {
                     charaManager.otherData.requiredExp = 80f;
                     SingletonMonoBehaviour<SupportManager>.Instance.LevelUP();

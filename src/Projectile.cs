@@ -433,9 +433,9 @@ public class Projectile : MonoBehaviour
             if (!hitTitle)
             {
                 // With hitMaker, the first hit has a one-time 5% chance to cost nothing at all.
+                hitTitle = true;
                 if (Random.value <= 0.05)
                 {
-                    hitTitle = true;
                     return;
                 }
             }

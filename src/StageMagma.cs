@@ -69,9 +69,13 @@ public class StageMagma : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        // Checked again after the wait so that nothing fires once play has ended.
+        // Checked again after the wait so that nothing fires once play has ended; the effects stop
+        // then too.
         if (SingletonMonoBehaviour<GM>.Instance.NowState != GM.StateGame.Game)
+        {
+            foreach (var item in effect) { if (item != null) item.Stop(); }
             yield break;
+        }
 
         SingletonMonoBehaviour<CutInUI>.Instance.Show(cutInData);
         StartCoroutine(Fire());
