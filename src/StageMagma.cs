@@ -73,7 +73,11 @@ public class StageMagma : MonoBehaviour
         // then too.
         if (SingletonMonoBehaviour<GM>.Instance.NowState != GM.StateGame.Game)
         {
-            foreach (var item in effect) { if (item != null) item.Stop(); }
+            foreach (var item in effect)
+            {
+                if (item != null)
+                    item.Stop();
+            }
             yield break;
         }
 
