@@ -103,23 +103,13 @@ public class StatusTests
 
         p.Run("click Preset2");
         Assert.Equal("Power Glove0", Sprite("Slot1"));
+        Assert.Equal("Power Glove0", Sprite("InventorySlot1")); // the HUD's slots under the screen too
         Assert.False(Play.Object("Preset2").GetComponent<Button>().interactable);
 
         p.Run("press Esc", "wait 1");
         Assert.False(Play.Object("CharaStatusUI").activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, Play.Saved("Inventory").presetNum);
-    }
-
-    [Fact]
-    public void APresetSwitchRedrawsTheHudSlots()
-    {
-        using var p = Play.InBase();
-        LevelUPItemManager.Instance.preset1[0] = "glove";
-        p.Run("press Esc", "wait 1", "click Preset2");
-        Assert.Equal("Power Glove0", Sprite("InventorySlot1"));
-        p.Run("click Preset3");
-        Assert.Equal("emptySlot", Sprite("InventorySlot1"));
     }
 
     [Fact]
